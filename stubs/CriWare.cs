@@ -28,7 +28,7 @@ namespace CriWare
     {
         internal static readonly List<Started> log = new List<Started>();
         internal readonly List<int> started = new List<int>();
-        internal readonly Dictionary<string, string> labels = new Dictionary<string, string>();
+        internal static readonly Dictionary<string, string> labels = new Dictionary<string, string>();
         CriAtomExAcb acb;
         int cueId = -1;
 
