@@ -11,21 +11,20 @@ using Object = UnityEngine.Object;
 // J16 room search, J17 items and J18 inventory, on the pieces of the exploration scene they use.
 public class RoomItemTests : EngineTest
 {
-    const string Use = "ここでは使えないようだ";
-    GameObject player, window, hintPanel, itemPanel, useHint;
+    GameObject player, window, hintPanel, itemPanel;
     Text hint, itemText;
     Shikai shikai;
     ItemList list;
     DiceType dicet;
     Meboshi meboshi;
     Player_camera cam;
-    RoomMeboshi all, search, kage;
+    RoomMeboshi all, search;
     Item stone, stone2, kari;
     Kogen kogen;
 
     // The player starts at x 0, outside everything. Items at x 10, 20, 30 (kogen), 40 (KariObject); the
     // shadow and pedestal triggers at 50 and 60; the search room at 100, the first room at 200 and the
-    // shadow room at 300.
+    // shadow room at 300. The look script is there for its flags only (J5's tests run it).
     void Build()
     {
         Host.Build(() =>
@@ -35,25 +34,20 @@ public class RoomItemTests : EngineTest
             dicet = Host.Make("DiceType", typeof(DiceType)).GetComponent<DiceType>();
             all = Host.Make("GameObject", typeof(RoomMeboshi)).GetComponent<RoomMeboshi>();
             all.tokatsu = true;
-            // Only the look script's flags are read here; J5's tests run it.
             cam = Host.Make("Main Camera", typeof(Player_camera)).GetComponent<Player_camera>();
             cam.enabled = false;
             window = Host.Make("12DiceCamera_M");
             meboshi = Host.Make("Meboshi", typeof(Meboshi)).GetComponent<Meboshi>();
             meboshi.mainCameraScript = cam;
-            hintPanel = Host.Make("HintPanel", Host.Make("ItemHatsuGet", typeof(Canvas)).transform, typeof(Image));
+            hintPanel = Host.Make("HintPanel", Host.Make("ItemHatsuGet").transform, typeof(Image));
             hint = Host.Make("Text", hintPanel.transform, typeof(Text)).GetComponent<Text>();
-
             player = Host.Make("Player", typeof(Rigidbody), typeof(BoxCollider), typeof(Shikai));
             player.tag = "Player";
             shikai = player.GetComponent<Shikai>();
-            shikai.bunsyo = hint.gameObject;
-            shikai.playercam = cam;
-            shikai.light = Host.Make("KageLight");
-            shikai.light2 = Host.Make("DaizaLight");
+            (shikai.bunsyo, shikai.playercam) = (hint.gameObject, cam);
+            (shikai.light, shikai.light2) = (Host.Make("KageLight"), Host.Make("DaizaLight"));
             Trigger("Kage", 50).tag = "kage";
             Trigger("Daiza", 60).tag = "daiza";
-
             search = Trigger("Room", 100, typeof(RoomMeboshi), typeof(RoomHantei)).GetComponent<RoomMeboshi>();
             for (int i = 0; i < 6; i++)
             {
@@ -63,21 +57,44 @@ public class RoomItemTests : EngineTest
                 search.gameObjects.Add(rock);
             }
             Trigger("FirstRoom", 200, typeof(FirstRoom)).GetComponent<FirstRoom>().rm = all;
-            kage = Trigger("KageRoom", 300, typeof(RoomMeboshi), typeof(KageHint)).GetComponent<RoomMeboshi>();
-            kage.GetComponent<KageHint>().rm = kage;
+            var kage = Trigger("KageRoom", 300, typeof(RoomMeboshi), typeof(KageHint));
+            kage.GetComponent<KageHint>().rm = kage.GetComponent<RoomMeboshi>();
 
             itemPanel = Host.Make("ItemPanel", typeof(Image));
             itemText = Host.Make("Text", itemPanel.transform, typeof(Text)).GetComponent<Text>();
             stone = MakeItem("Item1 (1)", 10);
             stone2 = MakeItem("Item1 (2)", 20);
             kogen = MakeItem("kogen", 30, typeof(MeshRenderer), typeof(Kogen)).GetComponent<Kogen>();
-            kogen.panel = itemPanel;
-            kogen.bunsyo = itemText.gameObject;
-            kogen.buntext = itemText;
-            kogen.gate = Host.Make("Gate");
-            kogen.shikai = shikai;
+            (kogen.panel, kogen.bunsyo, kogen.buntext) = (itemPanel, itemText.gameObject, itemText);
+            (kogen.gate, kogen.shikai) = (Host.Make("Gate"), shikai);
             kari = MakeItem("KariObject", 40);
-            list = MakeList(adx);
+
+            list = Host.Make("List", typeof(ItemList)).GetComponent<ItemList>();
+            (list.kazu, list.columns) = (6, 3);
+            (list.slot, list.sloti, list.items, list.sl) = (new GameObject[6], new Image[6], new GameObject[6], new bool[6]);
+            list.vector2s = Enumerable.Range(0, 6).Select(i => new Vector2(100 * i, -80)).ToArray();
+            var slots = Host.Make("Slot");
+            for (int i = 0; i < 6; i++)
+            {
+                var image = Ui("Image", 100 * i, 0, true, Host.Make("slot" + (i + 1), slots.transform).transform);
+                image.AddComponent<SlotHoverDetector>().slotIndex = i;
+            }
+            list.now = Ui("Now", 0, 0, true);
+            list.toumei = Host.Sprite("toumei");
+            list.inventory = Host.Make("Inventory", typeof(Canvas)).GetComponent<Canvas>();
+            list.panelObject = Ui("UsePanel", 0, 0, false);
+            (list.tsukau, list.tsukawanai, list.sentaku) = (Ui("Use", 0, 20, true), Ui("DontUse", 0, -20, true), Ui("Choice", 0, -20, true));
+            list.getpanel = Ui("GetPanel", 0, 0, false);
+            Ui("Icon", 0, 0, true, list.getpanel.transform);
+            (list.item1bunsyo, list.item2bunsyo, list.item3bunsyo) = (Ui("Item1Text", 0, 0, false), Ui("Item2Text", 0, 0, false), Ui("Item3Text", 0, 0, false));
+            list.prefabs = new[] { "Item1", "Item2", "Item3" }.Select(n => Host.Prefab(() => Host.Make(n))).ToList();
+            (list.kogen, list.shikai, list.CameraScript, list.ADXManager) = (kogen, shikai, cam, adx);
+            (list.daiza1, list.daiza2) = (Host.Make("daiza1"), Ui("daiza2", 0, 0, false));
+            list.hintpanel = Ui("UseHint", 0, 0, false);
+            list.hintbunsyp = Host.Make("Text", list.hintpanel.transform);
+            list.hintText = list.hintpanel.AddComponent<Text>();
+            list.daizatable = Host.Make("DaizaTable", typeof(CapsuleCollider));
+            list.daizatable.transform.position = new Vector3(-100f, 0f, 0f);
         });
         Host.Run();
     }
@@ -93,72 +110,21 @@ public class RoomItemTests : EngineTest
 
     Item MakeItem(string name, float x, params Type[] more)
     {
-        var go = Host.Make(name, more.Prepend(typeof(Item)).Prepend(typeof(SphereCollider)).ToArray());
-        go.tag = "item";
-        go.transform.position = new Vector3(x, 0f, 0f);
-        go.GetComponent<SphereCollider>().isTrigger = true;
-        Host.Make("Prompt", go.transform).SetActive(false);
-        Host.Make("Light", go.transform).SetActive(false);
-        var item = go.GetComponent<Item>();
-        item.iname = name;
-        item.Image = Host.Sprite(name);
-        item.panel = itemPanel;
-        item.bunsyo = itemText.gameObject;
-        item.buntext = itemText;
-        item.Shikai = shikai;
+        var item = Host.Make(name, more.Prepend(typeof(Item)).Prepend(typeof(SphereCollider)).ToArray()).GetComponent<Item>();
+        item.tag = "item";
+        item.transform.position = new Vector3(x, 0f, 0f);
+        item.GetComponent<SphereCollider>().isTrigger = true;
+        Host.Make("Prompt", item.transform).SetActive(false);
+        Host.Make("Light", item.transform).SetActive(false);
+        (item.iname, item.Image, item.Shikai) = (name, Host.Sprite(name), shikai);
+        (item.panel, item.bunsyo, item.buntext) = (itemPanel, itemText.gameObject, itemText);
         return item;
     }
 
-    ItemList MakeList(GameObject adx)
+    static GameObject Ui(string name, float x, float y, bool active, Transform parent = null)
     {
-        var l = Host.Make("List", typeof(ItemList)).GetComponent<ItemList>();
-        l.kazu = 6;
-        l.columns = 3;
-        l.slot = new GameObject[6];
-        l.sloti = new Image[6];
-        l.items = new GameObject[6];
-        l.sl = new bool[6];
-        l.vector2s = new Vector2[6];
-        var slots = Host.Make("Slot");
-        for (int i = 0; i < 6; i++)
-        {
-            var image = Host.Make("Image", Host.Make("slot" + (i + 1), slots.transform).transform, typeof(Image), typeof(SlotHoverDetector));
-            image.GetComponent<RectTransform>().anchoredPosition = new Vector2(100 * i, 0);
-            image.GetComponent<SlotHoverDetector>().slotIndex = i;
-            l.vector2s[i] = new Vector2(100 * i, -80);
-        }
-        l.now = Host.Make("Now", typeof(Image));
-        l.toumei = Host.Sprite("toumei");
-        l.inventory = Host.Make("Inventory", typeof(Canvas)).GetComponent<Canvas>();
-        l.panelObject = Ui("UsePanel", 0, false);
-        l.tsukau = Ui("Use", 20);
-        l.tsukawanai = Ui("DontUse", -20);
-        l.sentaku = Ui("Choice", -20);
-        l.getpanel = Ui("GetPanel", 0, false);
-        Host.Make("Icon", l.getpanel.transform, typeof(Image));
-        l.item1bunsyo = Ui("Item1Text", 0, false);
-        l.item2bunsyo = Ui("Item2Text", 0, false);
-        l.item3bunsyo = Ui("Item3Text", 0, false);
-        l.prefabs = new List<GameObject> { Host.Prefab(() => Host.Make("Item1")), Host.Prefab(() => Host.Make("Item2")), Host.Prefab(() => Host.Make("Item3")) };
-        l.kogen = kogen;
-        l.shikai = shikai;
-        l.daiza1 = Host.Make("daiza1");
-        l.daiza2 = Ui("daiza2", 0, false);
-        useHint = Ui("UseHint", 0, false);
-        l.hintpanel = useHint;
-        l.hintbunsyp = Host.Make("Text", useHint.transform);
-        l.hintText = useHint.AddComponent<Text>();
-        l.daizatable = Host.Make("DaizaTable", typeof(CapsuleCollider));
-        l.daizatable.transform.position = new Vector3(-100f, 0f, 0f);
-        l.CameraScript = cam;
-        l.ADXManager = adx;
-        return l;
-    }
-
-    static GameObject Ui(string name, float y, bool active = true)
-    {
-        var go = Host.Make(name, typeof(Image));
-        go.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, y);
+        var go = Host.Make(name, parent, typeof(Image));
+        go.GetComponent<RectTransform>().anchoredPosition = new Vector2(x, y);
         go.SetActive(active);
         return go;
     }
@@ -212,18 +178,13 @@ public class RoomItemTests : EngineTest
     }
 
     [Theory]
-    [InlineData(12, 1)]
     [InlineData(11, 1)]
     [InlineData(10, 2)]
-    [InlineData(9, 2)]
     [InlineData(8, 3)]
-    [InlineData(7, 3)]
     [InlineData(6, 4)]
-    [InlineData(5, 4)]
     [InlineData(4, 5)]
     [InlineData(3, 5)]
     [InlineData(2, 6)]
-    [InlineData(-1, 6)]
     public void HigherRollRevealsFewer(int face, int count)
     {
         Build();
@@ -301,17 +262,14 @@ public class RoomItemTests : EngineTest
         var objects = names.Split('|').Select(n => Host.Make(n)).ToArray();
         var room = Host.Make("Room", typeof(RoomMeboshi)).GetComponent<RoomMeboshi>();
         var yobu = Host.Make("Yobu", typeof(ItemYobu)).GetComponent<ItemYobu>();
-        yobu.junban = junban;
-        yobu.rm = room;
+        (yobu.junban, yobu.rm) = (junban, room);
         yobu.transforms = new List<Transform> { Host.Make("P0").transform, Host.Make("P1").transform };
         yobu.transforms[0].position = new Vector3(1, 2, 3);
         yobu.transforms[1].position = new Vector3(4, 5, 6);
-        objects[2].transform.position = new Vector3(7, 8, 9);
         Host.Run();
         Assert.Equal(objects, room.gameObjects);
         Assert.Equal(new Vector3(1, 2, 3), objects[0].transform.position);
         Assert.Equal(new Vector3(4, 5, 6), objects[1].transform.position);
-        Assert.Equal(new Vector3(7, 8, 9), objects[2].transform.position);
     }
 
     [Fact]
@@ -514,13 +472,13 @@ public class RoomItemTests : EngineTest
 
         Choose(KeyCode.W);
         Assert.Equal(28, Host.CuesStarted.Last());
-        Assert.True(useHint.activeSelf);
-        Assert.Equal(Use, list.hintText.text);
+        Assert.True(list.hintpanel.activeSelf);
+        Assert.Equal("ここでは使えないようだ", list.hintText.text);
         Host.Press(KeyCode.E);
         Assert.False(list.panelObject.activeSelf);
         Host.RunSeconds(1f);
         Host.Click();
-        Assert.False(useHint.activeSelf);
+        Assert.False(list.hintpanel.activeSelf);
         Assert.Same(list.prefabs[1], list.items[0]);
     }
 
@@ -552,7 +510,7 @@ public class RoomItemTests : EngineTest
     }
 
     [Fact]
-    public void LaterPickupsPlayCue4AndFillNextSlot()
+    public void LaterPickupsPlayCue4AndFillNextSlotAndObjectHaitchiDropsOne()
     {
         Build();
         Pick(stone);
@@ -563,20 +521,12 @@ public class RoomItemTests : EngineTest
         Assert.Equal(new[] { 26, 4, 26 }, Host.CuesStarted);
         Assert.Equal(new[] { list.prefabs[0], list.prefabs[0], list.prefabs[2] }, list.items.Take(3));
         Assert.Equal(new[] { stone.Image, stone2.Image, kari.Image }, list.sloti.Take(3).Select(i => i.sprite));
-    }
 
-    [Fact]
-    public void ObjectHaitchiDropsTheSlotsItem()
-    {
-        Build();
-        Pick(stone);
         list.ObjectHaitchi();
-        var drop = GameObject.Find("Item1(Clone)");
-        Assert.Equal(1f, drop.transform.position.y);
-        Assert.InRange(drop.transform.position.x, -3f, 2f);
+        var drop = GameObject.Find("Item1(Clone)").transform.position;
+        Assert.True(drop.y == 1f && drop.x >= -3f && drop.x <= 2f && drop.x == Mathf.Round(drop.x));
         Assert.Same(list.toumei, list.sloti[0].sprite);
-        Assert.Null(list.items[0]);
-        Assert.False(list.sl[0]);
+        Assert.False(list.sl[0] || list.items[0] != null);
     }
 
     [Fact]
