@@ -302,14 +302,10 @@ public class ControllerInputHandler : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Looks up non-public instance fields only, unlike SetPrivateField which also searches public
-    /// ones.
-    /// </summary>
     T GetPrivateField<T>(object obj, string fieldName)
     {
         return (T)obj.GetType()
-                     .GetField(fieldName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                     .GetField(fieldName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)
                      .GetValue(obj);
     }
 

@@ -266,7 +266,7 @@ public class ControllerInputHandler_nocamera : MonoBehaviour
         // Throws if the field doesn't exist, because GetField returns null and GetValue is then
         // called on it.
         return (T)obj.GetType().GetField(fieldName,
-            System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(obj);
+            System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(obj);
     }
 
     /// <summary>

@@ -8,7 +8,7 @@ public class DiceSeikouJoken : MonoBehaviour
 {
     DiceType dicet;
     public Text bunsho;
-    void Start()
+    void Awake()
     {
         dicet = FindObjectOfType<DiceType>();
     }

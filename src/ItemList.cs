@@ -130,6 +130,7 @@ public class ItemList : MonoBehaviour
 
 	private void Start()
 	{
+		instance = this;
 		Slot = GameObject.Find("Slot");
 		hand = GameObject.Find("hand");
 		for (int i = 0; i < kazu; i++)
