@@ -240,8 +240,9 @@ public class ControllerInputHandler : MonoBehaviour
         bunsyo.SetActive(true);
         SetPrivateField<bool>(ItemList.instance, "read", true);
 
-        // Waits one frame at a time until Circle is pressed, then restores the panel, text and
-        // read flag.
+        // From the next frame, so the press that opened it does not close it, waits until Circle
+        // is pressed, then restores the panel, text and read flag.
+        yield return null;
         while (!Input.GetButtonDown("Circle button"))
         {
             yield return null;
