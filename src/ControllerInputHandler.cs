@@ -240,8 +240,9 @@ public class ControllerInputHandler : MonoBehaviour
         bunsyo.SetActive(true);
         SetPrivateField<bool>(ItemList.instance, "read", true);
 
-        // Waits one frame at a time until Circle is pressed, then restores the panel, text and
-        // read flag.
+        // From the next frame, so the press that opened it does not close it, waits until Circle
+        // is pressed, then restores the panel, text and read flag.
+        yield return null;
         while (!Input.GetButtonDown("Circle button"))
         {
             yield return null;
@@ -302,14 +303,10 @@ public class ControllerInputHandler : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Looks up non-public instance fields only, unlike SetPrivateField which also searches public
-    /// ones.
-    /// </summary>
     T GetPrivateField<T>(object obj, string fieldName)
     {
         return (T)obj.GetType()
-                     .GetField(fieldName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                     .GetField(fieldName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)
                      .GetValue(obj);
     }
 
