@@ -150,4 +150,127 @@ public class DiceMeshWorldTests : EngineTest
         }
         Assert.Equal(12, mesh.normals.Select(n => (Mathf.Round(n.x * 100), Mathf.Round(n.y * 100), Mathf.Round(n.z * 100))).Distinct().Count());
     }
+
+    // ---- J28 ----
+
+    static readonly Dictionary<int, Vector2Int> PickedSpots = new Dictionary<int, Vector2Int>
+    {
+        [0] = new Vector2Int(16, 16), [1] = new Vector2Int(16, 49), [3] = new Vector2Int(49, 16), [4] = new Vector2Int(49, 49),
+        [5] = new Vector2Int(49, 82), [7] = new Vector2Int(82, 49), [8] = new Vector2Int(82, 82),
+    };
+
+    static DungeonGenerator Dungeon(int size, bool picked)
+    {
+        var gen = Host.Make("DungeonGenerator", typeof(DungeonGenerator)).GetComponent<DungeonGenerator>();
+        gen.width = gen.height = size;
+        gen.floorPrefab = Blank("Floor");
+        gen.wallPrefab = Blank("Wall");
+        gen.valu1 = gen.valu2 = gen.valu3 = picked;
+        return gen;
+    }
+
+    static bool Block(HashSet<Vector2Int> cells, int x, int y, int w, int h) =>
+        Enumerable.Range(x, w).All(i => Enumerable.Range(y, h).All(j => cells.Contains(new Vector2Int(i, j))));
+
+    [Fact]
+    public void DungeonCarvesFixedAndPickedRoomsJoinsThemAndFillsEveryCell()
+    {
+        Random.InitState(28);
+        Dungeon(100, true);
+        Host.Run();
+        var floors = Named("Floor(Clone)");
+        var walls = Named("Wall(Clone)");
+        var cells = new HashSet<Vector2Int>(floors.Select(Cell));
+        Assert.Equal(10000, floors.Count + walls.Count);
+        Assert.Equal(10000, floors.Concat(walls).Select(Cell).Distinct().Count());
+        Assert.True(Block(cells, 5, 85, 15, 15));
+        Assert.True(Block(cells, 80, 1, 20, 20));
+
+        var picks = Host.Log.Single(l => l.message.StartsWith("リスト: ")).message.Substring(4).Split('、').Select(int.Parse).ToList();
+        Assert.Equal(3, picks.Distinct().Count());
+        Assert.All(picks, p => Assert.True(Block(cells, PickedSpots[p].x, PickedSpots[p].y, 3, 3)));
+        // All floor is one piece: every room is reached from the first.
+        Assert.Equal(cells.Count, Reach(cells, new Vector2Int(12, 92)).Count);
+    }
+
+    [Fact]
+    public void DungeonWithoutPicksAtTheDefault50CellsFailsBeforeDrawing()
+    {
+        Dungeon(50, false);
+        Host.Run();
+        Assert.Contains(Host.Log, l => l.message == "リスト: 10、10、10");
+        Assert.Contains(Host.Exceptions, e => e.StartsWith("IndexOutOfRangeException"));
+        Assert.Empty(Named("Wall(Clone)"));
+        Host.Log.Clear();
+    }
+
+    static RoomAndCorridorWithTiles Tiles(Vector3 leftTop, Vector3 rightBottom)
+    {
+        var gen = Host.Make("Stage", typeof(RoomAndCorridorWithTiles)).GetComponent<RoomAndCorridorWithTiles>();
+        gen.fixedLeftTopRoom = Host.Make("LeftTop").transform;
+        gen.fixedLeftTopRoom.position = leftTop;
+        gen.fixedRightBottomRoom = Host.Make("RightBottom").transform;
+        gen.fixedRightBottomRoom.position = rightBottom;
+        gen.roomFloorPrefab = Blank("RoomFloor");
+        gen.corridorFloorPrefab = Blank("CorridorFloor");
+        gen.wallPrefabs = Enumerable.Range(0, 8).Select(i => Blank("Wall" + i)).ToList();
+        gen.rooms = Enumerable.Range(0, 7).Select(i => Blank("Room" + i)).ToList();
+        gen.black = Blank("Black");
+        gen.kokex = Blank("KokeX");
+        gen.kokez = Blank("KokeZ");
+        return gen;
+    }
+
+    [Fact]
+    public void TilesLayRoomsCorridorsMossAndAWallRing()
+    {
+        Random.InitState(28);
+        var gen = Tiles(new Vector3(15f, 0f, 85f), new Vector3(85f, 0f, 15f));
+        gen.kokehaba = 3;
+        gen.haba = 5;
+        Host.Run();
+        var placed = Enumerable.Range(0, gen.transform.childCount).Select(i => gen.transform.GetChild(i).gameObject).ToList();
+        var rooms = placed.Where(g => g.name.StartsWith("Room") && !g.name.StartsWith("RoomFloor")).Select(g => g.name).ToList();
+        Assert.Equal(Enumerable.Range(0, 7).Select(i => "Room" + i + "(Clone)"), rooms.OrderBy(n => n));
+        Assert.Empty(gen.rooms);
+        Assert.Equal(new[] { new Vector3(15f, 1f, 85f), new Vector3(85f, 1f, 15f) }, placed.Where(g => g.name == "Black(Clone)").Select(g => g.transform.position));
+
+        var floors = placed.Where(g => g.name.EndsWith("Floor(Clone)")).ToList();
+        var cells = new HashSet<Vector2Int>(floors.Select(Cell));
+        Assert.Equal(floors.Count, cells.Count);
+        Assert.Equal(cells.Count, Reach(cells, new Vector2Int(15, 85)).Count);
+        Assert.Contains(floors, g => g.name == "CorridorFloor(Clone)");
+
+        var ring = new HashSet<Vector2Int>(cells.SelectMany(c => Enumerable.Range(-1, 3).SelectMany(dx => Enumerable.Range(-1, 3).Select(dz => c + new Vector2Int(dx, dz))))
+            .Where(c => !cells.Contains(c)));
+        var walls = placed.Where(g => g.name.StartsWith("Wall")).ToList();
+        Assert.True(ring.SetEquals(walls.Select(Cell)));
+        var perPrefab = walls.GroupBy(g => g.name).Select(g => g.Count()).ToList();
+        Assert.Equal(8, perPrefab.Count);
+        Assert.True(perPrefab.Max() - perPrefab.Min() <= 1);
+        Assert.NotEmpty(Named("KokeX(Clone)"));
+        Assert.NotEmpty(Named("KokeZ(Clone)"));
+    }
+
+    [Fact]
+    public void CorridorDetoursByHabaEndsOnTheNextRoomWithMossEveryKokehabaSteps()
+    {
+        var gen = Tiles(Vector3.zero, new Vector3(12f, 0f, 6f));
+        gen.columns = 2;
+        gen.rows = 1;
+        gen.roomSizeMin = gen.roomSizeMax = 1;
+        gen.corridorWidth = 1;
+        gen.haba = 2;
+        gen.kokehaba = 2;
+        Host.Run();
+        var corridor = Enumerable.Range(0, gen.transform.childCount).Select(i => gen.transform.GetChild(i).gameObject)
+            .Where(g => g.name == "CorridorFloor(Clone)").Select(Cell).ToList();
+        // A third of x, haba in z, a third of x, haba more in z, the rest of x, then z onto the room at (12, 6).
+        var path = new[] { (1, 0), (2, 0), (3, 0), (4, 0), (4, 1), (4, 2), (5, 2), (6, 2), (7, 2), (8, 2), (8, 3), (8, 4), (9, 4), (10, 4), (11, 4), (12, 4), (12, 5) };
+        Assert.Equal(path.Select(p => new Vector2Int(p.Item1, p.Item2)), corridor);
+        Assert.Equal(new[] { 1, 3, 5, 7, 9, 11 }, Named("KokeX(Clone)").Select(g => Cell(g).x).OrderBy(x => x));
+        Assert.Equal(new[] { new Vector3(4f, 1f, 1f), new Vector3(8f, 1f, 3f), new Vector3(12f, 1f, 5f) }, Named("KokeZ(Clone)").Select(g => g.transform.position).OrderBy(v => v.x));
+        Assert.All(Named("KokeZ(Clone)"), g => Assert.Null(g.transform.parent));
+        Assert.Equal(2, Named("RoomFloor(Clone)").Count);
+    }
 }
