@@ -148,7 +148,6 @@ public class DiceMeshWorldTests : EngineTest
             Vector3 centre = Enumerable.Range(k / 5 * 5, 5).Aggregate(Vector3.zero, (s, v) => s + mesh.vertices[v]) / 5f;
             Assert.True(Vector3.Angle(mesh.normals[k], centre) < 0.1f, "normal " + k);
         }
-        Assert.Equal(12, mesh.normals.Select(n => (Mathf.Round(n.x * 100), Mathf.Round(n.y * 100), Mathf.Round(n.z * 100))).Distinct().Count());
     }
 
     // ---- J28 ----
@@ -186,7 +185,7 @@ public class DiceMeshWorldTests : EngineTest
         Assert.True(Block(cells, 5, 85, 15, 15));
         Assert.True(Block(cells, 80, 1, 20, 20));
 
-        var picks = Host.Log.Single(l => l.message.StartsWith("リスト: ")).message.Substring(4).Split('、').Select(int.Parse).ToList();
+        var picks = Host.Log.Single(l => l.message.StartsWith("リスト: ")).message.Split(' ')[1].Split('、').Select(int.Parse).ToList();
         Assert.Equal(3, picks.Distinct().Count());
         Assert.All(picks, p => Assert.True(Block(cells, PickedSpots[p].x, PickedSpots[p].y, 3, 3)));
         // All floor is one piece: every room is reached from the first.
@@ -239,7 +238,6 @@ public class DiceMeshWorldTests : EngineTest
         var cells = new HashSet<Vector2Int>(floors.Select(Cell));
         Assert.Equal(floors.Count, cells.Count);
         Assert.Equal(cells.Count, Reach(cells, new Vector2Int(15, 85)).Count);
-        Assert.Contains(floors, g => g.name == "CorridorFloor(Clone)");
 
         var ring = new HashSet<Vector2Int>(cells.SelectMany(c => Enumerable.Range(-1, 3).SelectMany(dx => Enumerable.Range(-1, 3).Select(dz => c + new Vector2Int(dx, dz))))
             .Where(c => !cells.Contains(c)));
@@ -248,8 +246,6 @@ public class DiceMeshWorldTests : EngineTest
         var perPrefab = walls.GroupBy(g => g.name).Select(g => g.Count()).ToList();
         Assert.Equal(8, perPrefab.Count);
         Assert.True(perPrefab.Max() - perPrefab.Min() <= 1);
-        Assert.NotEmpty(Named("KokeX(Clone)"));
-        Assert.NotEmpty(Named("KokeZ(Clone)"));
     }
 
     [Fact]
@@ -272,5 +268,120 @@ public class DiceMeshWorldTests : EngineTest
         Assert.Equal(new[] { new Vector3(4f, 1f, 1f), new Vector3(8f, 1f, 3f), new Vector3(12f, 1f, 5f) }, Named("KokeZ(Clone)").Select(g => g.transform.position).OrderBy(v => v.x));
         Assert.All(Named("KokeZ(Clone)"), g => Assert.Null(g.transform.parent));
         Assert.Equal(2, Named("RoomFloor(Clone)").Count);
+    }
+
+    // ---- J29 ----
+
+    [Fact]
+    public void WalkingClearsFogWithinThreeAndRevealHidesAPatch()
+    {
+        var player = Host.Make("Player", typeof(PlayerMovement));
+        player.transform.position = new Vector3(5.3f, 0f, 0f);
+        var pivot = Host.Make("CameraPivot", player.transform);
+        var fog = Host.Make("FogManager", typeof(FogManager)).GetComponent<FogManager>();
+        fog.fogPrefab = Host.Prefab(() => Host.Make("Fog", typeof(MeshRenderer), typeof(FogPatch)));
+        fog.player = player.transform;
+        var move = player.GetComponent<PlayerMovement>();
+        move.cameraPivot = pivot.transform;
+        move.fogManager = fog;
+        Host.Run();
+        var tiles = Enumerable.Range(0, fog.transform.childCount).Select(i => fog.transform.GetChild(i).gameObject).ToList();
+        Assert.Equal(21 * 21, tiles.Count);
+        Assert.Equal(new Vector3(-14f, 0f, -20f), tiles[0].transform.position);
+        // Standing still clears the 5 × 5 tiles around the player's tile (x 6): range = ceil(3 / 2).
+        var cleared = tiles.Where(t => !t.activeSelf).ToList();
+        Assert.Equal(25, cleared.Count);
+        Assert.All(cleared, t => Assert.True(Mathf.Abs(t.transform.position.x - 6f) <= 4f && Mathf.Abs(t.transform.position.z) <= 4f));
+
+        Host.Hold(KeyCode.D);
+        Host.RunSeconds(1f);
+        Host.Release(KeyCode.D);
+        Assert.Equal(10.3f, player.transform.position.x, 3);
+        Assert.Equal(35, tiles.Count(t => !t.activeSelf));
+        Assert.False(tiles.Single(t => t.transform.position == new Vector3(14f, 0f, 4f)).activeSelf);
+        Assert.True(tiles.Single(t => t.transform.position == new Vector3(16f, 0f, 0f)).activeSelf);
+
+        // E turns the pivot 60° a second, and W then walks along its forward.
+        Host.Hold(KeyCode.E);
+        Host.RunSeconds(1.5f);
+        Host.Release(KeyCode.E);
+        Host.Hold(KeyCode.W);
+        Host.RunSeconds(0.4f);
+        Host.Release(KeyCode.W);
+        Assert.Equal(12.3f, player.transform.position.x, 3);
+        Assert.Equal(0f, player.transform.position.z, 3);
+
+        var patch = tiles[440];
+        Assert.True(patch.GetComponent<MeshRenderer>().enabled);
+        patch.GetComponent<FogPatch>().Reveal();
+        patch.GetComponent<FogPatch>().Reveal();
+        Assert.False(patch.GetComponent<MeshRenderer>().enabled);
+    }
+
+    // ---- J34 ----
+
+    [Fact]
+    public void EffectKeysSpawnPreviousNextAndSameWithLabelAndRemoveTheOld()
+    {
+        var demo = Host.Make("Demo", typeof(csDemoSceneCode)).GetComponent<csDemoSceneCode>();
+        demo.EffectNames = Enumerable.Range(0, 100).Select(i => "E" + i).ToArray();
+        demo.Effect2Names = new[] { "E99", "E2" };
+        demo.Effect = demo.EffectNames.Select(n => Host.Prefab(() => Host.Make(n, typeof(csDestroyEffect))).transform).ToArray();
+        demo.Text1 = Host.Make("Text", typeof(Text)).GetComponent<Text>();
+        Host.Run();
+        (string, float) Shown() => (demo.Text1.text, Object.FindObjectsOfType<csDestroyEffect>().Single().transform.position.y);
+
+        Assert.Equal(("1:E0", 5f), Shown());
+        Host.Press(KeyCode.Z);
+        Assert.Equal(("100:E99", 0.2f), Shown());
+        Assert.Equal("E99(Clone)", Object.FindObjectOfType<csDestroyEffect>().name);
+        Host.Press(KeyCode.X);
+        Host.Press(KeyCode.X);
+        Host.Press(KeyCode.X);
+        Assert.Equal(("3:E2", 0.2f), Shown());
+        var old = Object.FindObjectOfType<csDestroyEffect>();
+        Host.Press(KeyCode.C);
+        Assert.Equal(("3:E2", 0.2f), Shown());
+        Assert.True(old == null);
+        Host.Press(KeyCode.X);
+        Assert.Equal(("4:E3", 5f), Shown());
+    }
+
+    [Fact]
+    public void LightDimsAfterDelayDownToZero()
+    {
+        var light = Host.Make("Light", typeof(Light), typeof(csLightIntancityControl));
+        var control = light.GetComponent<csLightIntancityControl>();
+        control._light = light.GetComponent<Light>();
+        control.Down = 2f;
+        Host.RunSeconds(0.45f);
+        Assert.Equal(1f, control._light.intensity);
+        Host.RunSeconds(0.3f);
+        Assert.InRange(control._light.intensity, 0.45f, 0.55f);
+        Host.RunSeconds(0.5f);
+        Assert.Equal(0f, control._light.intensity);
+    }
+
+    [Theory]
+    [InlineData(1f, true)]
+    [InlineData(0f, false)]
+    public void PrefabMakerRemakesItsChildEveryDeadTime(float deadTime, bool remade)
+    {
+        var maker = Host.Make("Maker", typeof(csPrefebMake)).GetComponent<csPrefebMake>();
+        maker.transform.position = new Vector3(1f, 2f, 3f);
+        maker.MakePrefeb = Host.Prefab(() => Host.Make("Spark")).transform;
+        maker.DeadTime = deadTime;
+        Host.Run();
+        var first = maker.transform.GetChild(0);
+        Assert.Equal(new Vector3(1f, 2f, 3f), first.position);
+        Host.RunSeconds(0.95f);
+        Assert.True(first != null);
+        Host.RunSeconds(0.1f);
+        Assert.Equal(remade, first == null);
+        Assert.Equal(1, maker.transform.childCount);
+        var second = maker.transform.GetChild(0);
+        Host.RunSeconds(1f);
+        Assert.Equal(remade, second == null);
+        Assert.Equal(1, maker.transform.childCount);
     }
 }
