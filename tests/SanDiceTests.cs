@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// J10 sanity (SAN, SANB, SAN1), J11 the SAN die, J13 search points (Meboshi, Meboshi1, MeboshiB),
+// J14 the search die.
+public class SanDiceTests : EngineTest
+{
+    SAN san;
+    Meboshi meboshi;
+    Player_camera cam;
+    Player_move move;
+    DiceRotate_S dieS;
+    DiceRotate_M dieM;
+    Image blink;
+    GameObject player;
+
+    /// The exploration scene's parts these jobs use, as its scene file would hold them. The inventory
+    /// script is there for the others to read but left disabled: its own job is elsewhere.
+    void Explore(params RoomMeboshi[] rooms)
+    {
+        Host.Build(() =>
+        {
+            var adx = Host.Make("ADXManager", typeof(S_ADXplayer));
+            Host.Set(adx.GetComponent<S_ADXplayer>(), "cueReference", Host.Cues("Game"));
+            var ui = Host.Make("UI", typeof(Canvas));
+            Host.Make("Image", ui.transform, typeof(Image));
+            var slider = Host.Make("SAN", ui.transform, typeof(Slider)).GetComponent<Slider>();
+            slider.maxValue = 50;
+            blink = Host.Make("Target", ui.transform, typeof(Image)).GetComponent<Image>();
+            Host.Make("Eye", blink.transform, typeof(Image));
+            meboshi = Host.Make("Meboshi", ui.transform, typeof(Meboshi)).GetComponent<Meboshi>();
+            Host.Set(meboshi, "imageSlots", Enumerable.Range(0, 4).Select(i => Host.Make("Slot" + i, ui.transform, typeof(Image)).GetComponent<Image>()).ToList());
+            foreach (var name in new[] { "12DiceCamera_S", "6DiceCamera_S", "6DiceCamera_M", "12DiceCamera_M" }) Host.Make(name, typeof(Camera));
+            var hints = Host.Make("ItemHatsuGet", typeof(Canvas));
+            Host.Make("Text", Host.Make("HintPanel", hints.transform, typeof(Image)).transform, typeof(Text));
+            var list = Host.Make("List", typeof(ItemList)).GetComponent<ItemList>();
+            list.enabled = false;
+
+            player = Host.Make("Player", typeof(Rigidbody), typeof(CapsuleCollider), typeof(Player_move), typeof(SAN), typeof(Shikai));
+            player.tag = "Player";
+            var eye = Host.Make("Main Camera", player.transform, typeof(Camera), typeof(Player_camera), typeof(PlayerLook));
+            eye.tag = "MainCamera";
+            cam = eye.GetComponent<Player_camera>();
+            var look = eye.GetComponent<PlayerLook>();
+            var shikai = player.GetComponent<Shikai>();
+            shikai.light = Host.Make("Light");
+            shikai.light2 = Host.Make("Light2");
+            cam.playerBody = player.transform;
+            cam.Panel = Host.Make("Menu", ui.transform, typeof(Image));
+            cam.slider = Host.Make("Sensitivity", cam.Panel.transform, typeof(Slider));
+            cam.lookSkript = look;
+            (cam.sanScript, cam.meboshiScript, cam.itemScript, cam.shikai) = (player.GetComponent<SAN>(), meboshi, list, shikai);
+            (look.cameraScript, look.meboshiScript, look.sanScript, look.playerBody, look.cameraHolder) = (cam, meboshi, cam.sanScript, player.transform, eye.transform);
+            meboshi.mainCameraScript = cam;
+            (list.CameraScript, list.shikai) = (cam, shikai);
+            move = player.GetComponent<Player_move>();
+            (move.SANScript, move.MeboshiScript, move.list, move.shikai, move.playercam, move.rayOriginTransform) = (cam.sanScript, meboshi, list, shikai, cam, eye.transform);
+
+            san = cam.sanScript;
+            (san.CameraScript, san.targetImage) = (cam, blink);
+            san.gagePrefab = Host.Prefab(() => Host.Make("Gage", typeof(Image)));
+            san.gageParent = Host.Make("Gages", ui.transform, typeof(RectTransform)).GetComponent<RectTransform>();
+            dieS = Die<DiceRotate_S>("Dice_S", new Vector3(0, 100, 0));
+            (dieS.SANScript, dieS.diceHantei) = (san, dieS.GetComponent<Dicehantei>());
+            (san.diceRotate_S, san.diceHantei) = (dieS, dieS.diceHantei);
+            dieM = Die<DiceRotate_M>("Dice_M", new Vector3(0, 200, 0));
+            (dieM.MeboshiScript, dieM.CameraScript, dieM.itemScript, dieM.diceHantei, dieM.shikai) = (meboshi, cam, list, dieM.GetComponent<Dicehantei>(), shikai);
+        });
+        Host.Run();
+    }
+
+    static T Die<T>(string name, Vector3 at) where T : MonoBehaviour
+    {
+        var die = Host.Make(name, typeof(Rigidbody), typeof(Dicehantei), typeof(T));
+        die.transform.position = at;
+        die.GetComponent<Rigidbody>().angularDrag = 20f;
+        Host.Set(die.GetComponent<T>(), "diceTransform", die.transform);
+        Host.Set(die.GetComponent<T>(), "stopThresholdTime", 0.5f);
+        Host.Set(die.GetComponent<T>(), "torquePower", 1f);
+        return die.GetComponent<T>();
+    }
+
+    /// Turns a die so that face n (1..12) points up, as Dicehantei reads it.
+    static void Face(MonoBehaviour die, int n) =>
+        die.transform.rotation = Quaternion.FromToRotation(die.GetComponent<Dicehantei>().GetFaceNormal(n - 1), Vector3.up);
+
+    static GameObject Hazard(Vector3 at, string tag = "down")
+    {
+        var hazard = Host.Make("Hazard", typeof(BoxCollider));
+        hazard.GetComponent<BoxCollider>().isTrigger = true;
+        hazard.tag = tag;
+        hazard.transform.position = at;
+        return hazard;
+    }
+
+    [Fact]
+    public void SanGaugeHazardWindowAndReversal()
+    {
+        Explore();
+        Assert.Equal(50, san.San);
+        Assert.Equal(50f, GameObject.Find("UI/SAN").GetComponent<Slider>().value);
+        Assert.Equal(25, san.gageList.Count(g => g.activeSelf));
+        var window = san.cameraWindow_S;
+        Assert.False(window.activeSelf);
+
+        var hazard = Hazard(player.transform.position);
+        Host.Run(2);
+        Assert.True(hazard == null);
+        Assert.Equal(new[] { 20 }, Host.CuesStarted);
+        Assert.True(san.dicewindow_S);
+        Assert.True(window.activeSelf);
+        Assert.False(cam.isActive);
+
+        san.San -= 5;
+        Host.Run();
+        Assert.True(move.isReversed);
+        var alphas = Enumerable.Range(0, 5).Select(_ => { Host.Run(); return blink.color.a; }).ToArray();
+        Assert.Contains(alphas, a => a < 0.9f);
+        Host.RunSeconds(10f);
+        Assert.False(move.isReversed);
+        Assert.Equal(1f, blink.color.a);
+        Assert.Equal(1f, blink.transform.GetChild(0).GetComponent<Image>().color.a);
+    }
+
+    [Theory]
+    [InlineData(49, 24)]
+    [InlineData(1, 0)]
+    [InlineData(-3, 0)]
+    public void GaugeShowsOnePiecePerTwoSan(int value, int lit)
+    {
+        Explore();
+        san.San = value;
+        Host.Run();
+        Assert.Equal(lit, san.gageList.Count(g => g.activeSelf));
+    }
+
+    [Fact]
+    public void POpensTheWindowUnlessAnotherIsOpenAndClosingFreesTheCamera()
+    {
+        Explore();
+        cam.isMenuOpen = true;
+        Host.Run();
+        Host.Press(KeyCode.P);
+        Assert.False(san.dicewindow_S);
+
+        cam.isMenuOpen = false;
+        Host.Run();
+        Host.Press(KeyCode.P);
+        Assert.True(san.dicewindow_S);
+        Assert.True(san.cameraWindow_S.activeSelf);
+        Assert.False(cam.isActive);
+        san.dicewindow_S = false;
+        Host.Run();
+        Assert.False(san.cameraWindow_S.activeSelf);
+        Assert.True(cam.isActive);
+    }
+
+    [Theory]
+    [InlineData(5, 4, true)]
+    [InlineData(4, 4, false)]
+    [InlineData(0, 12, true)]
+    public void ReversalFollowsADropOfFiveOrATwelveOnTop(int drop, int face, bool reversed)
+    {
+        Explore();
+        Face(dieS, face);
+        san.San -= drop;
+        Host.Run();
+        Assert.Equal(reversed, move.isReversed);
+    }
+
+    [Fact]
+    public void TwoDropsOfThreeInTwoFramesDoNotReverse()
+    {
+        Explore();
+        san.San -= 3;
+        Host.Run();
+        san.San -= 3;
+        Host.Run();
+        Assert.False(move.isReversed);
+    }
+}
