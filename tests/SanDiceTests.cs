@@ -21,7 +21,7 @@ public class SanDiceTests : EngineTest
 
     /// The exploration scene's parts these jobs use, as its scene file would hold them. The inventory
     /// script is there for the others to read but left disabled: its own job is elsewhere.
-    void Explore(params RoomMeboshi[] rooms)
+    void Explore(Action more = null)
     {
         Host.Build(() =>
         {
@@ -70,6 +70,7 @@ public class SanDiceTests : EngineTest
             (san.diceRotate_S, san.diceHantei) = (dieS, dieS.diceHantei);
             dieM = Die<DiceRotate_M>("Dice_M", new Vector3(0, 200, 0));
             (dieM.MeboshiScript, dieM.CameraScript, dieM.itemScript, dieM.diceHantei, dieM.shikai) = (meboshi, cam, list, dieM.GetComponent<Dicehantei>(), shikai);
+            more?.Invoke();
         });
         Host.Run();
     }
@@ -182,5 +183,84 @@ public class SanDiceTests : EngineTest
         san.San -= 3;
         Host.Run();
         Assert.False(move.isReversed);
+    }
+    // ---- J11 the SAN die ----
+
+    [Fact]
+    public void SanDieDraggedSettlesCostsSanSnapsReturnsAndClickCloses()
+    {
+        Explore();
+        var rb = dieS.GetComponent<Rigidbody>();
+        var home = dieS.transform.position;
+        dieS.transform.position = home + Vector3.right;
+        Host.Press(KeyCode.P);
+        Assert.Equal(home, dieS.transform.position);
+
+        Host.MousePosition(new Vector3(100, 100, 0));
+        Host.Mouse(0);
+        Host.Run();
+        Host.MousePosition(new Vector3(100, 140, 0));
+        Host.Run();
+        Assert.NotEqual(Vector3.zero, rb.angularVelocity);
+        Host.Mouse(0, false);
+        Host.Run();
+        Assert.True(dieS.hasRolled);
+
+        // It lands off its place with 10 on top, and its spin dies away.
+        dieS.transform.position = home + Vector3.forward;
+        Face(dieS, 10);
+        rb.angularVelocity = Vector3.zero;
+        Host.RunSeconds(0.6f);
+        Assert.Equal(45, san.San);
+        Assert.Equal(new[] { 22 }, Host.CuesStarted);
+        Assert.True(Quaternion.Angle(Quaternion.Euler(194.5f, -47.3f, 62.8f), dieS.transform.rotation) < 0.1f);
+        Assert.False(dieS.isReadyToClose);
+        Host.RunSeconds(1f);
+        Assert.Equal(home, dieS.transform.position);
+        Host.Click();
+        Assert.False(san.dicewindow_S);
+        Assert.True(cam.isActive);
+    }
+
+    [Fact]
+    public void R2SpinsTheSanDieAndLettingGoRollsIt()
+    {
+        Explore();
+        Host.Press(KeyCode.P);
+        var before = dieS.transform.rotation;
+        Host.Axis("R2 button", 1f);
+        Host.Run(3);
+        Assert.True(dieS.isDragging);
+        Assert.True(Quaternion.Angle(before, dieS.transform.rotation) > 1f);
+        Host.Axis("R2 button", 0f);
+        Host.Run();
+        Assert.True(dieS.hasRolled);
+        Face(dieS, 1);
+        Host.RunSeconds(0.6f);
+        Assert.Equal(49, san.San);
+    }
+
+    [Theory]
+    [InlineData(50, 12, 10)]
+    [InlineData(50, 11, 5)]
+    [InlineData(50, 5, 3)]
+    [InlineData(50, 4, 1)]
+    [InlineData(40, 10, 8)]
+    [InlineData(40, 6, 5)]
+    [InlineData(40, 3, 3)]
+    [InlineData(40, 2, 1)]
+    [InlineData(30, 10, 8)]
+    [InlineData(30, 7, 5)]
+    [InlineData(30, 4, 3)]
+    [InlineData(30, 3, 1)]
+    public void SanLossFollowsTheBandsOfGetImpactLevel(int value, int face, int loss)
+    {
+        Explore();
+        san.San = value;
+        Host.Press(KeyCode.P);
+        Face(dieS, face);
+        Host.Click();
+        Host.RunSeconds(0.6f);
+        Assert.Equal(value - loss, san.San);
     }
 }
