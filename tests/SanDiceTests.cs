@@ -90,13 +90,23 @@ public class SanDiceTests : EngineTest
     static void Face(MonoBehaviour die, int n) =>
         die.transform.rotation = Quaternion.FromToRotation(die.GetComponent<Dicehantei>().GetFaceNormal(n - 1), Vector3.up);
 
-    static GameObject Hazard(Vector3 at, string tag = "down")
+    /// Whether Mouse X turns the player; look is locked while a dice window is open.
+    bool MouseTurns()
     {
-        var hazard = Host.Make("Hazard", typeof(BoxCollider));
-        hazard.GetComponent<BoxCollider>().isTrigger = true;
-        hazard.tag = tag;
-        hazard.transform.position = at;
-        return hazard;
+        var before = player.transform.rotation;
+        Host.Axis("Mouse X", 5f);
+        Host.Run();
+        Host.ClearAxis("Mouse X");
+        return Quaternion.Angle(before, player.transform.rotation) > 0.01f;
+    }
+
+    static GameObject Trigger(Vector3 at, string tag)
+    {
+        var trigger = Host.Make(tag, typeof(BoxCollider));
+        trigger.GetComponent<BoxCollider>().isTrigger = true;
+        trigger.tag = tag;
+        trigger.transform.position = at;
+        return trigger;
     }
 
     [Fact]
@@ -109,13 +119,13 @@ public class SanDiceTests : EngineTest
         var window = san.cameraWindow_S;
         Assert.False(window.activeSelf);
 
-        var hazard = Hazard(player.transform.position);
+        var hazard = Trigger(player.transform.position, "down");
         Host.Run(2);
         Assert.True(hazard == null);
         Assert.Equal(new[] { 20 }, Host.CuesStarted);
         Assert.True(san.dicewindow_S);
         Assert.True(window.activeSelf);
-        Assert.False(cam.isActive);
+        Assert.False(MouseTurns());
 
         san.San -= 5;
         Host.Run();
@@ -159,6 +169,7 @@ public class SanDiceTests : EngineTest
         Host.Run();
         Assert.False(san.cameraWindow_S.activeSelf);
         Assert.True(cam.isActive);
+        Assert.True(MouseTurns());
     }
 
     [Theory]
@@ -184,6 +195,120 @@ public class SanDiceTests : EngineTest
         Host.Run();
         Assert.False(move.isReversed);
     }
+    /// SANB's scene: its window, gauge and the player it reverses. The look script, the Bluetooth die and
+    /// the walker are there for SANB to write to and read from; their own jobs are elsewhere.
+    SANB Sanb(out Player_move walker, out Player_camera look)
+    {
+        SANB sanb = null;
+        Host.Build(() =>
+        {
+            var adx = Host.Make("ADXManager", typeof(S_ADXplayer));
+            Host.Set(adx.GetComponent<S_ADXplayer>(), "cueReference", Host.Cues("Game"));
+            var ui = Host.Make("UI", typeof(Canvas));
+            Host.Make("Image", ui.transform, typeof(Image));
+            Host.Make("SAN", ui.transform, typeof(Slider)).GetComponent<Slider>().maxValue = 50;
+            Host.Make("12Dise_S", typeof(Canvas));
+            player = Host.Make("Player", typeof(Rigidbody), typeof(CapsuleCollider), typeof(SANB), typeof(Player_move), typeof(Player_camera), typeof(DiceRotate_SB));
+            player.tag = "Player";
+            sanb = player.GetComponent<SANB>();
+            sanb.mainCameraScript = player.GetComponent<Player_camera>();
+            sanb.diceRotate_SB = player.GetComponent<DiceRotate_SB>();
+            foreach (var b in new MonoBehaviour[] { sanb.mainCameraScript, sanb.diceRotate_SB, player.GetComponent<Player_move>() }) b.enabled = false;
+            sanb.targetImage = blink = Host.Make("Target", ui.transform, typeof(Image)).GetComponent<Image>();
+            sanb.gagePrefab = Host.Prefab(() => Host.Make("Gage", typeof(Image)));
+            sanb.gageParent = Host.Make("Gages", ui.transform, typeof(RectTransform)).GetComponent<RectTransform>();
+        });
+        Host.Run();
+        (walker, look) = (player.GetComponent<Player_move>(), sanb.mainCameraScript);
+        return sanb;
+    }
+
+    [Fact]
+    public void SanbHazardCostsFiveOpensTheWindowReversesAndResultHidesIt()
+    {
+        var sanb = Sanb(out var walker, out var look);
+        Assert.Equal(25, sanb.gageList.Count(g => g.activeSelf));
+        var hazard = Trigger(player.transform.position, "down");
+        Host.Run(2);
+        Assert.True(hazard == null);
+        Assert.Equal(45, sanb.San);
+        Assert.Equal(22, sanb.gageList.Count(g => g.activeSelf));
+        Assert.Equal(new[] { 20 }, Host.CuesStarted);
+        Assert.True(sanb.Window_S.activeSelf);
+        Assert.False(look.isActive);
+        Assert.True(walker.isReversed);
+
+        sanb.OnDiceResultReceived();
+        Host.RunSeconds(0.9f);
+        Assert.True(sanb.Window_S.activeSelf);
+        Host.RunSeconds(0.2f);
+        Assert.False(sanb.Window_S.activeSelf);
+        Assert.True(look.isActive);
+        Host.RunSeconds(10f);
+        Assert.False(walker.isReversed);
+        Assert.Equal(1f, blink.color.a);
+    }
+
+    [Fact]
+    public void SanbHazardsCoolDownThreeSecondsAndSanStopsAtZero()
+    {
+        var sanb = Sanb(out _, out _);
+        Trigger(player.transform.position, "down");
+        Host.Run(2);
+        var second = Trigger(player.transform.position, "down");
+        Host.Run(2);
+        Assert.Equal(45, sanb.San);
+        Assert.False(second == null);
+
+        second.transform.position += Vector3.up * 10;
+        Host.RunSeconds(3f);
+        sanb.San = 3;
+        second.transform.position = player.transform.position;
+        Host.Run(2);
+        Assert.True(second == null);
+        Assert.Equal(0, sanb.San);
+    }
+
+    [Fact]
+    public void SanbResultPausesTheReversalForTwoSeconds()
+    {
+        var sanb = Sanb(out var walker, out _);
+        sanb.OnDiceResultReceived();
+        Host.RunSeconds(1.1f);
+        sanb.San -= 5;
+        Host.Run();
+        Assert.False(walker.isReversed);
+        Host.RunSeconds(2f);
+        sanb.San -= 5;
+        Host.Run();
+        Assert.True(walker.isReversed);
+    }
+
+    [Fact]
+    public void San1StartsAtHundredAndItsWindowFollowsTheFlag()
+    {
+        SAN1 san1 = null;
+        Host.Build(() =>
+        {
+            san1 = Host.Make("SAN", typeof(SAN1), typeof(Player_camera)).GetComponent<SAN1>();
+            san1.mainCameraScript = san1.GetComponent<Player_camera>();
+            san1.mainCameraScript.enabled = false;
+            san1.sanSlider = Host.Make("Slider", typeof(Slider)).GetComponent<Slider>();
+            san1.sanSlider.maxValue = 100;
+            san1.cameraWindow_S = Host.Make("12DiceCamera_S", typeof(Camera));
+        });
+        Host.Run();
+        Assert.Equal(100f, san1.sanSlider.value);
+        Assert.False(san1.cameraWindow_S.activeSelf);
+        san1.dicewindow_S = true;
+        Host.Run();
+        Assert.True(san1.cameraWindow_S.activeSelf);
+        Assert.False(san1.mainCameraScript.isActive);
+        san1.dicewindow_S = false;
+        Host.Run();
+        Assert.True(san1.mainCameraScript.isActive);
+    }
+
     // ---- J11 the SAN die ----
 
     [Fact]
@@ -262,5 +387,166 @@ public class SanDiceTests : EngineTest
         Host.Click();
         Host.RunSeconds(0.6f);
         Assert.Equal(value - loss, san.San);
+    }
+
+    // ---- J14 the search die ----
+
+    static RoomMeboshi Room(string name)
+    {
+        var room = Host.Make(name, typeof(RoomMeboshi)).GetComponent<RoomMeboshi>();
+        room.dekiru = true;
+        var shelf = Host.Make(name + " shelf", room.transform);
+        Host.Make("Base", shelf.transform);
+        Host.Make("Found", shelf.transform).SetActive(false);
+        room.gameObjects.Add(shelf);
+        return room;
+    }
+
+    [Fact]
+    public void SearchDieSpendsAPointJudgesEveryRoomAndTheItemThenCloses()
+    {
+        Item stone = null;
+        Explore(() =>
+        {
+            Room("Room A");
+            Room("Room B");
+            stone = Trigger(Vector3.zero, "item").AddComponent<Item>();
+            Host.Make("Prompt", stone.transform);
+            (stone.panel, stone.bunsyo) = (Host.Make("Panel"), Host.Make("Words"));
+            stone.buntext = Host.Make("Text", stone.bunsyo.transform, typeof(Text)).GetComponent<Text>();
+        });
+        var rb = dieM.GetComponent<Rigidbody>();
+        var home = dieM.transform.position;
+        var window = meboshi.cameraWindow_M;
+        Host.PressButton("Triangle button");
+        Assert.True(meboshi.dicewindow_M);
+        Assert.Equal(new[] { 9 }, Host.CuesStarted);
+        Assert.True(window.activeSelf);
+        Assert.False(MouseTurns());
+
+        Host.MousePosition(new Vector3(100, 100, 0));
+        Host.Mouse(0);
+        Host.Run();
+        Assert.Equal(3, meboshi.SSpoint);
+        Host.MousePosition(new Vector3(140, 100, 0));
+        Host.Run();
+        Assert.NotEqual(Vector3.zero, rb.angularVelocity);
+        Host.Mouse(0, false);
+        Host.Run();
+        Assert.True(dieM.hasRolled);
+        Assert.False(dieM.isReadyToClose);
+
+        dieM.transform.position = home + Vector3.left;
+        Face(dieM, 3);
+        rb.angularVelocity = Vector3.zero;
+        Host.RunSeconds(0.6f);
+        Assert.All(new[] { "Room A", "Room B" }, r => Assert.True(GameObject.Find(r + "/" + r + " shelf/Found").activeSelf));
+        Assert.Equal(new[] { 9, 12, 12, 24 }, Host.CuesStarted);
+        Host.RunSeconds(1f);
+        Assert.Equal(home, dieM.transform.position);
+
+        Host.Click();
+        Assert.False(meboshi.dicewindow_M);
+        Assert.False(window.activeSelf);
+        Assert.True(cam.isActive);
+        Assert.True(stone.panel.activeSelf);
+        Assert.Contains("ただの石", stone.buntext.text);
+    }
+
+    [Fact]
+    public void RKeyOpensR2SpendsAPointAndCircleCloses()
+    {
+        Explore();
+        Host.Press(KeyCode.R);
+        Assert.True(meboshi.dicewindow_M);
+        Host.Axis("R2 button", 1f);
+        Host.Run(3);
+        Host.Axis("R2 button", 0f);
+        Host.Run();
+        Assert.Equal(3, meboshi.SSpoint);
+        Assert.True(dieM.hasRolled);
+        Host.RunSeconds(1.7f);
+        Host.PressButton("Circle button");
+        Assert.False(meboshi.dicewindow_M);
+    }
+
+    [Theory]
+    [InlineData(0, false, "Triangle button")]
+    [InlineData(1, true, "Triangle button")]
+    [InlineData(1, true, "R")]
+    public void SearchWindowRefusedWithoutAPointOrWithAnotherWindowOpen(int points, bool menu, string key)
+    {
+        Explore();
+        meboshi.SSpoint = points;
+        cam.isMenuOpen = menu;
+        Host.Run();
+        if (key == "R") Host.Press(KeyCode.R);
+        else Host.PressButton(key);
+        Assert.False(meboshi.dicewindow_M);
+        Assert.Empty(Host.CuesStarted);
+    }
+
+    // ---- J13 search points ----
+
+    [Theory]
+    [InlineData(typeof(Meboshi), 4, null, "SSSS")]
+    [InlineData(typeof(Meboshi), 3, null, "SSS")]
+    [InlineData(typeof(Meboshi), 4, 1, "oooS")]
+    [InlineData(typeof(MeboshiB), 4, 2, "ooSS")]
+    [InlineData(typeof(MeboshiB), 4, -2, "oooo")]
+    [InlineData(typeof(Meboshi1), 12, null, "SSSSSSSSSS--")]
+    [InlineData(typeof(Meboshi1), 12, 3, "SSSooooooo--")]
+    public void PointsShowAsStarsInEachScriptsOrderAndCirclesForTheRest(Type script, int slots, int? points, string shown)
+    {
+        var counter = Points(script, slots, out var images, out var star, out _);
+        if (points != null) script.GetField("SSpoint").SetValue(counter, points.Value);
+        Host.Run();
+        Assert.Equal(shown.Count(c => c == 'S'), (int)script.GetField("SSpoint").GetValue(counter));
+        Assert.Equal(shown, new string(images.Select(i => !i.gameObject.activeSelf ? '-' : i.sprite == star ? 'S' : 'o').ToArray()));
+    }
+
+    [Theory]
+    [InlineData(typeof(Meboshi))]
+    [InlineData(typeof(Meboshi1))]
+    public void DiceCameraFollowsTheFlagAndLocksTheMainCamera(Type script)
+    {
+        var counter = Points(script, 4, out _, out _, out var main);
+        var window = (GameObject)script.GetField("cameraWindow_M").GetValue(counter);
+        Assert.False(window.activeSelf);
+        script.GetField("dicewindow_M").SetValue(counter, true);
+        Host.Run();
+        Assert.True(window.activeSelf);
+        Assert.False(main.isActive);
+        script.GetField("dicewindow_M").SetValue(counter, false);
+        Host.Run();
+        Assert.False(window.activeSelf);
+        Assert.True(main.isActive);
+    }
+
+    /// A point counter with its slots and art; the main camera's look script is there for its lock only.
+    static MonoBehaviour Points(Type script, int slots, out List<Image> images, out Sprite star, out Player_camera main)
+    {
+        MonoBehaviour counter = null;
+        List<Image> made = null;
+        Sprite starArt = Host.Sprite("Star");
+        Player_camera look = null;
+        Host.Build(() =>
+        {
+            look = Host.Make("Main Camera", typeof(Camera), typeof(Player_camera)).GetComponent<Player_camera>();
+            look.enabled = false;
+            var window = Host.Make("12DiceCamera_M", typeof(Camera));
+            var ui = Host.Make("UI", typeof(Canvas));
+            made = Enumerable.Range(0, slots).Select(i => Host.Make("Slot" + i, ui.transform, typeof(Image)).GetComponent<Image>()).ToList();
+            counter = (MonoBehaviour)ui.AddComponent(script);
+            Host.Set(counter, "imageSlots", made);
+            bool one = script == typeof(Meboshi1);
+            Host.Set(counter, one ? "starSprite" : "CanuseSprite", starArt);
+            Host.Set(counter, one ? "circleSprite" : "CannotSprite", Host.Sprite("Circle"));
+            script.GetField("mainCameraScript")?.SetValue(counter, look);
+            if (one) script.GetField("cameraWindow_M").SetValue(counter, window);
+        });
+        Host.Run();
+        (images, star, main) = (made, starArt, look);
+        return counter;
     }
 }
