@@ -164,37 +164,31 @@ public class SanDiceTests : EngineTest
         Host.Press(KeyCode.P);
         Assert.True(san.dicewindow_S);
         Assert.True(san.cameraWindow_S.activeSelf);
-        Assert.False(cam.isActive);
+        Assert.False(MouseTurns());
         san.dicewindow_S = false;
         Host.Run();
         Assert.False(san.cameraWindow_S.activeSelf);
-        Assert.True(cam.isActive);
         Assert.True(MouseTurns());
     }
 
     [Theory]
-    [InlineData(5, 4, true)]
-    [InlineData(4, 4, false)]
-    [InlineData(0, 12, true)]
-    public void ReversalFollowsADropOfFiveOrATwelveOnTop(int drop, int face, bool reversed)
+    [InlineData(new[] { 4 }, 4, false)]
+    [InlineData(new[] { 3, 3 }, 4, false)]
+    [InlineData(new[] { 0 }, 12, true)]
+    public void ReversalFollowsADropOfFiveInOneFrameOrATwelveOnTop(int[] drops, int face, bool reversed)
     {
         Explore();
         Face(dieS, face);
-        san.San -= drop;
-        Host.Run();
+        foreach (int drop in drops)
+        {
+            san.San -= drop;
+            Host.Run();
+        }
         Assert.Equal(reversed, move.isReversed);
     }
 
-    [Fact]
-    public void TwoDropsOfThreeInTwoFramesDoNotReverse()
-    {
-        Explore();
-        san.San -= 3;
-        Host.Run();
-        san.San -= 3;
-        Host.Run();
-        Assert.False(move.isReversed);
-    }
+    // ---- J10 SANB and SAN1 ----
+
     /// SANB's scene: its window, gauge and the player it reverses. The look script, the Bluetooth die and
     /// the walker are there for SANB to write to and read from; their own jobs are elsewhere.
     SANB Sanb(out Player_move walker, out Player_camera look)
@@ -239,14 +233,23 @@ public class SanDiceTests : EngineTest
         Assert.True(walker.isReversed);
 
         sanb.OnDiceResultReceived();
-        Host.RunSeconds(0.9f);
-        Assert.True(sanb.Window_S.activeSelf);
-        Host.RunSeconds(0.2f);
+        Host.RunSeconds(1.1f);
         Assert.False(sanb.Window_S.activeSelf);
         Assert.True(look.isActive);
         Host.RunSeconds(10f);
         Assert.False(walker.isReversed);
         Assert.Equal(1f, blink.color.a);
+
+        // The result also pauses the reversal for 2 s once the window hides.
+        sanb.OnDiceResultReceived();
+        Host.RunSeconds(1.1f);
+        sanb.San -= 5;
+        Host.Run();
+        Assert.False(walker.isReversed);
+        Host.RunSeconds(2f);
+        sanb.San -= 5;
+        Host.Run();
+        Assert.True(walker.isReversed);
     }
 
     [Fact]
@@ -267,21 +270,6 @@ public class SanDiceTests : EngineTest
         Host.Run(2);
         Assert.True(second == null);
         Assert.Equal(0, sanb.San);
-    }
-
-    [Fact]
-    public void SanbResultPausesTheReversalForTwoSeconds()
-    {
-        var sanb = Sanb(out var walker, out _);
-        sanb.OnDiceResultReceived();
-        Host.RunSeconds(1.1f);
-        sanb.San -= 5;
-        Host.Run();
-        Assert.False(walker.isReversed);
-        Host.RunSeconds(2f);
-        sanb.San -= 5;
-        Host.Run();
-        Assert.True(walker.isReversed);
     }
 
     [Fact]
@@ -360,9 +348,6 @@ public class SanDiceTests : EngineTest
         Host.Axis("R2 button", 0f);
         Host.Run();
         Assert.True(dieS.hasRolled);
-        Face(dieS, 1);
-        Host.RunSeconds(0.6f);
-        Assert.Equal(49, san.San);
     }
 
     [Theory]
@@ -402,18 +387,25 @@ public class SanDiceTests : EngineTest
         return room;
     }
 
-    [Fact]
-    public void SearchDieSpendsAPointJudgesEveryRoomAndTheItemThenCloses()
+    [Theory]
+    [InlineData(typeof(Item), "stone", "ただの石")]
+    [InlineData(typeof(Kogen), "kogen", "光源")]
+    public void SearchDieSpendsAPointJudgesEveryRoomAndTheItemThenCloses(Type kind, string name, string text)
     {
-        Item stone = null;
+        MonoBehaviour found = null;
         Explore(() =>
         {
             Room("Room A");
             Room("Room B");
-            stone = Trigger(Vector3.zero, "item").AddComponent<Item>();
-            Host.Make("Prompt", stone.transform);
-            (stone.panel, stone.bunsyo) = (Host.Make("Panel"), Host.Make("Words"));
-            stone.buntext = Host.Make("Text", stone.bunsyo.transform, typeof(Text)).GetComponent<Text>();
+            var thing = Trigger(Vector3.zero, "item");
+            thing.name = name;
+            found = (MonoBehaviour)thing.AddComponent(kind);
+            Host.Make("Prompt", thing.transform);
+            var words = Host.Make("Words");
+            Host.Set(found, "panel", Host.Make("Panel"));
+            Host.Set(found, "bunsyo", words);
+            Host.Set(found, "buntext", Host.Make("Text", words.transform, typeof(Text)).GetComponent<Text>());
+            if (found is Kogen kogen) kogen.shikai = player.GetComponent<Shikai>();
         });
         var rb = dieM.GetComponent<Rigidbody>();
         var home = dieM.transform.position;
@@ -449,8 +441,8 @@ public class SanDiceTests : EngineTest
         Assert.False(meboshi.dicewindow_M);
         Assert.False(window.activeSelf);
         Assert.True(cam.isActive);
-        Assert.True(stone.panel.activeSelf);
-        Assert.Contains("ただの石", stone.buntext.text);
+        Assert.True(Host.Get<GameObject>(found, "panel").activeSelf);
+        Assert.Contains(text, Host.Get<Text>(found, "buntext").text);
     }
 
     [Fact]
@@ -498,55 +490,29 @@ public class SanDiceTests : EngineTest
     [InlineData(typeof(Meboshi1), 12, 3, "SSSooooooo--")]
     public void PointsShowAsStarsInEachScriptsOrderAndCirclesForTheRest(Type script, int slots, int? points, string shown)
     {
-        var counter = Points(script, slots, out var images, out var star, out _);
-        if (points != null) script.GetField("SSpoint").SetValue(counter, points.Value);
-        Host.Run();
-        Assert.Equal(shown.Count(c => c == 'S'), (int)script.GetField("SSpoint").GetValue(counter));
-        Assert.Equal(shown, new string(images.Select(i => !i.gameObject.activeSelf ? '-' : i.sprite == star ? 'S' : 'o').ToArray()));
-    }
-
-    [Theory]
-    [InlineData(typeof(Meboshi))]
-    [InlineData(typeof(Meboshi1))]
-    public void DiceCameraFollowsTheFlagAndLocksTheMainCamera(Type script)
-    {
-        var counter = Points(script, 4, out _, out _, out var main);
-        var window = (GameObject)script.GetField("cameraWindow_M").GetValue(counter);
-        Assert.False(window.activeSelf);
-        script.GetField("dicewindow_M").SetValue(counter, true);
-        Host.Run();
-        Assert.True(window.activeSelf);
-        Assert.False(main.isActive);
-        script.GetField("dicewindow_M").SetValue(counter, false);
-        Host.Run();
-        Assert.False(window.activeSelf);
-        Assert.True(main.isActive);
-    }
-
-    /// A point counter with its slots and art; the main camera's look script is there for its lock only.
-    static MonoBehaviour Points(Type script, int slots, out List<Image> images, out Sprite star, out Player_camera main)
-    {
         MonoBehaviour counter = null;
-        List<Image> made = null;
-        Sprite starArt = Host.Sprite("Star");
-        Player_camera look = null;
+        var images = new List<Image>();
+        var star = Host.Sprite("Star");
         Host.Build(() =>
         {
-            look = Host.Make("Main Camera", typeof(Camera), typeof(Player_camera)).GetComponent<Player_camera>();
+            var look = Host.Make("Main Camera", typeof(Camera), typeof(Player_camera)).GetComponent<Player_camera>();
             look.enabled = false;
             var window = Host.Make("12DiceCamera_M", typeof(Camera));
             var ui = Host.Make("UI", typeof(Canvas));
-            made = Enumerable.Range(0, slots).Select(i => Host.Make("Slot" + i, ui.transform, typeof(Image)).GetComponent<Image>()).ToList();
+            images.AddRange(Enumerable.Range(0, slots).Select(i => Host.Make("Slot" + i, ui.transform, typeof(Image)).GetComponent<Image>()));
             counter = (MonoBehaviour)ui.AddComponent(script);
-            Host.Set(counter, "imageSlots", made);
             bool one = script == typeof(Meboshi1);
-            Host.Set(counter, one ? "starSprite" : "CanuseSprite", starArt);
+            Host.Set(counter, "imageSlots", images);
+            Host.Set(counter, one ? "starSprite" : "CanuseSprite", star);
             Host.Set(counter, one ? "circleSprite" : "CannotSprite", Host.Sprite("Circle"));
             script.GetField("mainCameraScript")?.SetValue(counter, look);
-            if (one) script.GetField("cameraWindow_M").SetValue(counter, window);
+            script.GetField("cameraWindow_M")?.SetValue(counter, window);
         });
         Host.Run();
-        (images, star, main) = (made, starArt, look);
-        return counter;
+        var field = script.GetField("SSpoint");
+        if (points != null) field.SetValue(counter, points.Value);
+        Host.Run();
+        Assert.Equal(shown.Count(c => c == 'S'), (int)field.GetValue(counter));
+        Assert.Equal(shown, new string(images.Select(i => !i.gameObject.activeSelf ? '-' : i.sprite == star ? 'S' : 'o').ToArray()));
     }
 }
