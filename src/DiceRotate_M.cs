@@ -121,7 +121,7 @@ if (r2 > 0.1f && !hasRolled)
             MeboshiScript.dicewindow_M = false;
             CameraScript.AnyOpen = false;
         }
-        else if (!MeboshiScript.dicewindow_M && !hasRolled && !isDragging && Input.GetKeyDown(KeyCode.R) && !CameraScript.AnyOpen)
+        else if (!MeboshiScript.dicewindow_M && !hasRolled && !isDragging && Input.GetKeyDown(KeyCode.R) && !CameraScript.AnyOpen && MeboshiScript.SSpoint >= 1)
         {
             MeboshiScript.dicewindow_M = true;
             ADXManager.GetComponent<S_ADXplayer>().ADX_GoDice();

@@ -465,6 +465,7 @@ public class SanDiceTests : EngineTest
     [Theory]
     [InlineData(0, false, "Triangle button")]
     [InlineData(1, true, "Triangle button")]
+    [InlineData(0, false, "R")]
     [InlineData(1, true, "R")]
     public void SearchWindowRefusedWithoutAPointOrWithAnotherWindowOpen(int points, bool menu, string key)
     {
