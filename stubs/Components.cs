@@ -7,7 +7,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public sealed class Sprite : Object { }
-    public sealed class Material : Object { }
 
     public class Camera : Behaviour
     {
@@ -18,13 +17,11 @@ namespace UnityEngine
     public sealed class Light : Behaviour
     {
         public float intensity = 1f;
-        public Color color = Color.white;
     }
 
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
-        public Material material { get; set; }
     }
 
     public class MeshRenderer : Renderer { }
@@ -32,7 +29,6 @@ namespace UnityEngine
     public sealed class MeshFilter : Component
     {
         public Mesh sharedMesh;
-        public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
     }
 
     public sealed class Animator : Behaviour

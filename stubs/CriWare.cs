@@ -19,7 +19,6 @@ namespace CriWare
 
     internal sealed class Started
     {
-        internal CriAtomExPlayer player;
         internal int cueId;
         internal bool stopped;
     }
@@ -27,7 +26,6 @@ namespace CriWare
     public sealed class CriAtomExPlayer
     {
         internal static readonly List<Started> log = new List<Started>();
-        internal readonly List<int> started = new List<int>();
         internal static readonly Dictionary<string, string> labels = new Dictionary<string, string>();
         CriAtomExAcb acb;
         int cueId = -1;
@@ -36,14 +34,12 @@ namespace CriWare
 
         public CriAtomExPlayback Start()
         {
-            var s = new Started { player = this, cueId = cueId };
-            started.Add(cueId);
+            var s = new Started { cueId = cueId };
             log.Add(s);
             UnityEngine.Debug.Log("[ADX] cue " + cueId + (acb != null ? " of " + acb.name : ""));
             return new CriAtomExPlayback { started = s };
         }
 
-        public void Stop() { foreach (var s in log) if (s.player == this) s.stopped = true; }
         public void SetSelectorLabel(string selector, string label) => labels[selector] = label;
         public void Update(CriAtomExPlayback playback) { }
     }

@@ -83,13 +83,9 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => keysNow.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keysNow.Contains(key) && !keysBefore.Contains(key);
         public static bool GetKeyUp(KeyCode key) => !keysNow.Contains(key) && keysBefore.Contains(key);
-        public static bool GetKey(string name) => GetKey(Parse(name));
         public static bool GetKeyDown(string name) => GetKeyDown(Parse(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(Parse(name));
 
-        public static bool GetButton(string name) => buttonsNow.Contains(name);
         public static bool GetButtonDown(string name) => buttonsNow.Contains(name) && !buttonsBefore.Contains(name);
-        public static bool GetButtonUp(string name) => !buttonsNow.Contains(name) && buttonsBefore.Contains(name);
 
         public static bool GetMouseButton(int button) => mouseNow[button];
         public static bool GetMouseButtonDown(int button) => mouseNow[button] && !mouseBefore[button];

@@ -12,10 +12,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 
     public class Object
     {
@@ -57,7 +53,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -108,7 +103,6 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
@@ -125,8 +119,6 @@ namespace UnityEngine
 
         public static GameObject Find(string name) => Scenes.Find(name);
         public static GameObject FindWithTag(string tag) => Scenes.Objects(false).FirstOrDefault(g => g.tag == tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Scenes.Objects(false).Where(g => g.tag == tag).ToArray();
     }
 
     public class Component : Object
@@ -139,8 +131,6 @@ namespace UnityEngine
         public string tag { get => gameObjectField.tag; set => gameObjectField.tag = value; }
         public bool CompareTag(string t) => gameObjectField.tag == t;
         public T GetComponent<T>() => gameObjectField.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObjectField.GetComponent(type);
-        public T GetComponentInChildren<T>() => gameObjectField.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObjectField.GetComponentsInChildren<T>(includeInactive);
     }
 
@@ -159,8 +149,6 @@ namespace UnityEngine
                 Runtime.EnabledChanged(this);
             }
         }
-
-        public bool isActiveAndEnabled => enabledField && gameObjectField != null && gameObjectField.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -169,10 +157,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName) =>
             Runtime.StartCoroutine(this, (IEnumerator)Runtime.Call(this, methodName, throwErrors: true), methodName);
         public void StopCoroutine(string methodName) => Runtime.StopCoroutines(this, methodName);
-        public void StopCoroutine(Coroutine routine) => routine?.Stop();
-        public void StopAllCoroutines() => Runtime.StopCoroutines(this, null);
         public void Invoke(string methodName, float time) => Runtime.Invoke(this, methodName, time);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

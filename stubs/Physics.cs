@@ -20,7 +20,6 @@ namespace UnityEngine
         public bool freezeRotation;
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         public void MovePosition(Vector3 position) => transform.position = position;
 
@@ -122,8 +121,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
         public Vector3 relativeVelocity { get; internal set; }
         public ContactPoint[] contacts { get; internal set; }
     }
@@ -139,7 +136,8 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
+        // Every layer but "Ignore Raycast", as the engine's default mask.
+        const int DefaultRaycastLayers = ~(1 << 2);
         static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         internal static void Reset() => touching.Clear();

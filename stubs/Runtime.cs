@@ -15,8 +15,6 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
-        public static bool isPlaying => true;
-        public static void Quit() => Debug.Log("Application.Quit");
         internal static void Reset() => logMessageReceived = null;
         internal static void Raise(string message, string stack, LogType type) => logMessageReceived?.Invoke(message, stack, type);
     }
@@ -51,7 +49,6 @@ namespace UnityEngine
         public static float deltaTime { get => inFixedStep ? fixedDeltaTime : frameDelta; set => frameDelta = value; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time => (float)(inFixedStep ? fixedNow : now);
-        public static int frameCount => frame;
 
         internal static void Reset()
         {

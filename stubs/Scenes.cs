@@ -12,7 +12,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
         public event Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }
@@ -150,7 +149,6 @@ namespace UnityEngine.SceneManagement
         public string name => data?.name;
         public int buildIndex => data?.buildIndex ?? -1;
         public bool isLoaded => data != null && data.loaded;
-        public bool IsValid() => data != null;
         public static bool operator ==(Scene a, Scene b) => a.data == b.data;
         public static bool operator !=(Scene a, Scene b) => a.data != b.data;
         public override bool Equals(object obj) => obj is Scene s && s.data == data;
@@ -177,7 +175,6 @@ namespace UnityEngine.SceneManagement
             Scenes.Queue(sceneName, LoadSceneMode.Additive, true, op);
             return op;
         }
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => UnloadSceneAsync(scene.name);
         public static Scene GetActiveScene() => new Scene(Scenes.active);
         public static Scene GetSceneByName(string name) => new Scene(Scenes.loaded.FirstOrDefault(s => s.name == name));
         public static bool SetActiveScene(Scene scene)

@@ -15,8 +15,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
     }
 
@@ -24,8 +22,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) l(arg0); }
     }
 }
@@ -34,15 +30,9 @@ namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour { }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position;
+        public PointerEventData(EventSystem eventSystem) { }
     }
 
     public interface IEventSystemHandler { }
@@ -53,14 +43,12 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get; set; }
         GameObject selected;
 
-        public GameObject firstSelectedGameObject;
         public GameObject currentSelectedGameObject => selected;
         public void SetSelectedGameObject(GameObject selected) => this.selected = selected;
 
         void OnEnable()
         {
             if (current == null) current = this;
-            if (selected == null) selected = firstSelectedGameObject;
         }
 
         void OnDisable()
@@ -74,7 +62,7 @@ namespace UnityEngine.EventSystems
             if (current == this && Input.GetKeyDown(KeyCode.Return) && selected != null && selected.activeInHierarchy)
             {
                 var button = selected.GetComponent<UI.Button>();
-                if (button != null && button.interactable && button.enabled) button.onClick.Invoke();
+                if (button != null && button.enabled) button.onClick.Invoke();
             }
         }
     }
@@ -91,20 +79,14 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
-    public class Selectable : UIBehaviour
-    {
-        public bool interactable = true;
-        public void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
-    }
+    public class Selectable : UIBehaviour { }
 
     public class Button : Selectable
     {
@@ -139,7 +121,5 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 }

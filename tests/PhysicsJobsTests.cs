@@ -50,7 +50,7 @@ public class PhysicsJobsTests : EngineTest
     public void EnemyRayOnThePlayerLogsEyeContact(float playerYaw, string logged)
     {
         var player = Walker(Vector3.zero, Vector3.zero);
-        player.rotation = Quaternion.Euler(0, playerYaw, 0);
+        player.transform.rotation = Quaternion.Euler(0, playerYaw, 0);
         var enemy = Box("Enemy", new Vector3(0, 0, 5f), "Enemy", false, typeof(Enemy));
         enemy.transform.rotation = Quaternion.Euler(0, 180, 0);
         enemy.GetComponent<Enemy>().player = player.transform;
