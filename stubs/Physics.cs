@@ -151,10 +151,13 @@ namespace UnityEngine
         static bool Contains(Vector3 min, Vector3 max, Vector3 p) =>
             p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
 
+        // To the collider's object, and to its body's object where that is another one.
         static void Send(Collider to, string message, object arg)
         {
-            foreach (var b in to.gameObject.components.OfType<MonoBehaviour>().ToArray())
-                if (!b.destroyed && b.awoken && to.gameObject.activeInHierarchy) Runtime.Call(b, message, arg);
+            var body = to.attachedRigidbody;
+            foreach (var go in body == null || body.gameObject == to.gameObject ? new[] { to.gameObject } : new[] { to.gameObject, body.gameObject })
+                foreach (var b in go.components.OfType<MonoBehaviour>().ToArray())
+                    if (!b.destroyed && b.awoken && go.activeInHierarchy) Runtime.Call(b, message, arg);
         }
 
         // One physics step: bodies move, then overlapping pairs get their trigger or collision messages.

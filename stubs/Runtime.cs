@@ -34,9 +34,7 @@ namespace UnityEngine
         public static void LogWarning(object message) => Write(message, LogType.Warning);
         public static void LogError(object message) => Write(message, LogType.Error);
         public static void LogException(Exception e) => Write(e.GetType().Name + ": " + e.Message, LogType.Exception, e.StackTrace ?? "");
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
     }
 
     public static class Time
@@ -110,7 +108,7 @@ namespace UnityEngine
                 {
                     case IEnumerator nested: stack.Push(nested); continue;
                     case WaitForSeconds w: resumeTime = Time.now + w.seconds; return;
-                    case Coroutine c: waitingOn = c; return;
+                    case Coroutine c when !c.done: waitingOn = c; return;
                     case AsyncOperation op: waitingOn = op; return;
                     default: return;
                 }
@@ -176,7 +174,8 @@ namespace UnityEngine
         // ---- lifecycle ----
 
         internal static bool NeedsRectTransform(Type type) =>
-            typeof(EventSystems.UIBehaviour).IsAssignableFrom(type) && !typeof(EventSystems.EventSystem).IsAssignableFrom(type);
+            (typeof(EventSystems.UIBehaviour).IsAssignableFrom(type) && !typeof(EventSystems.EventSystem).IsAssignableFrom(type))
+            || typeof(UI.Canvas).IsAssignableFrom(type);
 
         internal static void Added(Component c)
         {
@@ -219,6 +218,13 @@ namespace UnityEngine
             if (b.enabledField && !b.destroyed && b.gameObject.activeInHierarchy) Enable(b);
         }
 
+        // Awake now, or once the scene being built is done.
+        static void Wake(Behaviour b)
+        {
+            if (building == 0) Awake(b);
+            else if (!pendingAwake.Contains(b)) pendingAwake.Add(b);
+        }
+
         static void Enable(Behaviour b)
         {
             b.onEnableCalled = true;
@@ -249,7 +255,7 @@ namespace UnityEngine
                 if (!(c is Behaviour b) || b.destroyed) continue;
                 if (active)
                 {
-                    if (!b.awoken) { if (building == 0) Awake(b); }
+                    if (!b.awoken) Wake(b);
                     else if (b.enabledField && !b.onEnableCalled) Enable(b);
                 }
                 else
@@ -265,7 +271,7 @@ namespace UnityEngine
         internal static void EnabledChanged(Behaviour b)
         {
             if (b.gameObject == null || b.gameObject.IsPrefab || !b.gameObject.activeInHierarchy) return;
-            if (!b.awoken) { if (building == 0) Awake(b); return; }
+            if (!b.awoken) { Wake(b); return; }
             if (b.enabledField) Enable(b); else Disable(b);
         }
 
@@ -302,6 +308,10 @@ namespace UnityEngine
                 if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) { c.done = true; continue; }
                 if (c.Ready()) c.Advance();
             }
+            // A routine waiting on one that has just ended goes on in the same frame.
+            Coroutine next;
+            while ((next = coroutines.FirstOrDefault(c => !c.done && c.waitingOn is Coroutine w && w.done && !c.owner.destroyed && c.owner.gameObject.activeInHierarchy)) != null)
+                next.Advance();
             coroutines.RemoveAll(c => c.done);
         }
 

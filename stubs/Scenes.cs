@@ -80,7 +80,7 @@ namespace UnityEngine
             var parts = name.TrimStart('/').Split(new[] { '/' }, 2);
             foreach (var root in Objects(false).Where(g => g.transform.parent == null && g.name == parts[0]))
             {
-                var t = root.transform.Find(parts[1]);
+                var t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
                 if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
             }
             return null;
@@ -104,7 +104,8 @@ namespace UnityEngine
                 pending.RemoveAt(0);
                 if (p.unload) Unload(loaded.FirstOrDefault(s => s.name == p.name));
                 else Load(p.name, p.mode);
-                p.op?.Complete();
+                try { p.op?.Complete(); }
+                catch (Exception e) { Debug.LogException(e); }
             }
         }
 

@@ -1,13 +1,12 @@
 // Plain stand-in for the game engine's Transform and RectTransform: a position, rotation and scale
 // hierarchy, written from how this project's scripts call it.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum Space { World, Self }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentField;
         internal readonly List<Transform> children = new List<Transform>();
@@ -23,7 +22,6 @@ namespace UnityEngine
         public Transform root => parentField == null ? this : parentField.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public Vector3 lossyScale => parentField == null ? localScl : Vector3.Scale(parentField.lossyScale, localScl);
 
@@ -58,9 +56,13 @@ namespace UnityEngine
             Vector3 pos = position;
             Quaternion rot = rotation;
             Vector3 scale = lossyScale;
+            bool wasActive = gameObject.activeInHierarchy;
             parentField?.children.Remove(this);
             parentField = p;
             p?.children.Add(this);
+            // The child joins its new parent's scene and follows its activity, as the engine does.
+            if (p != null && !gameObject.IsPrefab) Scenes.SetScene(gameObject, p.gameObject.sceneData);
+            if (gameObject.activeSelf && wasActive != gameObject.activeInHierarchy) Runtime.ActivationChanged(gameObject, !wasActive);
             if (!worldPositionStays) return;
             position = pos;
             rotation = rot;

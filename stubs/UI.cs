@@ -97,7 +97,7 @@ namespace UnityEngine.UI
     public class Slider : Selectable
     {
         public class SliderEvent : UnityEvent<float> { }
-        float current, min, max = 1f;
+        [SerializeField] float current, min, max = 1f;
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         public float minValue { get => min; set { min = value; Set(current); } }
