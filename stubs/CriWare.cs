@@ -13,19 +13,13 @@ namespace CriWare
 
     public struct CriAtomExPlayback
     {
-        internal Started started;
-        public void Stop() { if (started != null) started.stopped = true; }
-    }
-
-    internal sealed class Started
-    {
-        internal int cueId;
-        internal bool stopped;
+        // No sound is made, so there is nothing to stop.
+        public void Stop() { }
     }
 
     public sealed class CriAtomExPlayer
     {
-        internal static readonly List<Started> log = new List<Started>();
+        internal static readonly List<int> log = new List<int>();
         internal static readonly Dictionary<string, string> labels = new Dictionary<string, string>();
         CriAtomExAcb acb;
         int cueId = -1;
@@ -34,10 +28,9 @@ namespace CriWare
 
         public CriAtomExPlayback Start()
         {
-            var s = new Started { cueId = cueId };
-            log.Add(s);
+            log.Add(cueId);
             UnityEngine.Debug.Log("[ADX] cue " + cueId + (acb != null ? " of " + acb.name : ""));
-            return new CriAtomExPlayback { started = s };
+            return new CriAtomExPlayback();
         }
 
         public void SetSelectorLabel(string selector, string label) => labels[selector] = label;

@@ -149,8 +149,6 @@ namespace UnityEngine
             return methods[(type, name)] = m;
         }
 
-        internal static bool Has(Component c, string name) => Find(c.GetType(), name) != null;
-
         // Calls a message by name, public or private; an exception is logged and the frame goes on.
         internal static object Call(Component target, string name, object arg = null, bool throwErrors = false)
         {
