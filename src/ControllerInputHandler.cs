@@ -165,13 +165,6 @@ public class ControllerInputHandler : MonoBehaviour
                 else
                     dpadDownPressed = false;
             }
-
-            // Checked outside the choicing branch, so the same Circle press that opens a
-            // description also reaches the confirm step.
-            if (Input.GetButtonDown("Circle button"))
-            {
-                SimulateConfirmSelection();
-            }
         }
     }
 

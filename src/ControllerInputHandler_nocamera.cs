@@ -117,8 +117,6 @@ public class ControllerInputHandler_nocamera : MonoBehaviour
                 // 説明文表示
                 if (Input.GetButtonDown("Circle button"))
                 {
-                    // The same Circle press also reaches SimulateConfirmSelection further down in
-                    // this frame.
                     InvokeItemDescription();
                 }
             }
@@ -148,14 +146,6 @@ public class ControllerInputHandler_nocamera : MonoBehaviour
                     }
                 }
                 else dpadDownPressed = false;
-            }
-
-            // 選択確定、アイテム使用
-            if (Input.GetButtonDown("Circle button"))
-            {
-                // Runs in both modes; SimulateConfirmSelection acts only on its own reading of
-                // choicing and tukaeru.
-                SimulateConfirmSelection();
             }
         }
     }

@@ -11,9 +11,9 @@ using Xunit;
 public class ControllerAndFilterTests : EngineTest
 {
     /// The game scene's inventory as ItemList looks it up: "Slot/slotN/Image", the cursor, the use prompt,
-    /// the description panel (icon first), Item1 and Item2 in the first two slots, the player with Shikai
-    /// and a shadow ("kage" trigger) at shadowAt, and the pad handler, made before ItemList so that it
-    /// reads each Circle press first, ItemList's own Update after it.
+    /// the description panel (icon first), the "can't use here" hint, Item1 and Item2 in the first two
+    /// slots, the player with Shikai and a shadow ("kage" trigger) at shadowAt, and the pad handler, made
+    /// before ItemList so that it reads each Circle press first, ItemList's own Update after it.
     static ItemList Inventory(Type handler, Vector3 shadowAt)
     {
         ItemList list = null;
@@ -63,7 +63,10 @@ public class ControllerAndFilterTests : EngineTest
             list.item1bunsyo = Host.Make("Item1Text", list.getpanel.transform, typeof(Text));
             list.item2bunsyo = Host.Make("Item2Text", list.getpanel.transform, typeof(Text));
             list.item3bunsyo = Host.Make("Item3Text", list.getpanel.transform, typeof(Text));
-            foreach (var g in new[] { list.getpanel, list.item1bunsyo, list.item2bunsyo, list.item3bunsyo }) g.SetActive(false);
+            list.hintpanel = Host.Make("UseHint", canvas.transform, typeof(Text));
+            list.hintbunsyp = Host.Make("Text", list.hintpanel.transform);
+            list.hintText = list.hintpanel.GetComponent<Text>();
+            foreach (var g in new[] { list.getpanel, list.item1bunsyo, list.item2bunsyo, list.item3bunsyo, list.hintpanel }) g.SetActive(false);
             list.shikai = shikai;
             list.ADXManager = adx;
             list.daiza1 = Host.Make("daiza1");
@@ -84,6 +87,9 @@ public class ControllerAndFilterTests : EngineTest
     }
 
     static Vector2 At(GameObject ui) => ui.GetComponent<RectTransform>().anchoredPosition;
+
+    /// After a confirming Circle the use prompt is hidden and no longer choicing.
+    static void AssertPromptClosed(ItemList list) => Assert.False(list.panelObject.activeSelf || Host.Get<bool>(list, "choicing"));
 
     [Theory]
     [InlineData(typeof(ControllerInputHandler), "Title")]
@@ -110,6 +116,7 @@ public class ControllerAndFilterTests : EngineTest
         Assert.Equal(At(list.tsukau), At(list.sentaku));
 
         Host.PressButton("Circle button");
+        AssertPromptClosed(list);
         Assert.False(list.read || list.getpanel.activeSelf || list.item2bunsyo.activeSelf);
         Assert.True(list.daiza1.activeSelf);
         Assert.Null(list.items[1]);
@@ -134,6 +141,7 @@ public class ControllerAndFilterTests : EngineTest
         Host.PressButton("Circle button");
         Push("D-Pad Vertical", pick);
         Host.PressButton("Circle button");
+        AssertPromptClosed(list);
         Assert.False(list.daiza1.activeSelf);
         Assert.Same(list.prefabs[1], list.items[1]);
         Assert.Equal(atShadow, list.shikai.GoKage);
