@@ -75,13 +75,14 @@ public static class GameScenes
         Host.Make("6DiceCamera_M", typeof(Camera));
         Host.Make("12DiceCamera_M", typeof(Camera));
 
-        // The player: body, eye camera and the scripts on each.
+        // The player: body, the holder that the stick pitches, its eye camera and the scripts on each.
         var player = Host.Make("Player", typeof(Rigidbody), typeof(BoxCollider), typeof(Player_move), typeof(SAN), typeof(Shikai));
         player.tag = "Player";
         player.transform.position = new Vector3(0f, 1f, 0f);
-        var eye = Host.Make("Main Camera", player.transform, typeof(Camera), typeof(Player_camera), typeof(PlayerLook));
+        var holder = Host.Make("Holder", player.transform);
+        holder.transform.localPosition = new Vector3(0f, 0.6f, 0f);
+        var eye = Host.Make("Main Camera", holder.transform, typeof(Camera), typeof(Player_camera), typeof(PlayerLook));
         eye.tag = "MainCamera";
-        eye.transform.localPosition = new Vector3(0f, 0.6f, 0f);
         var move = player.GetComponent<Player_move>();
         var san = player.GetComponent<SAN>();
         var shikai = player.GetComponent<Shikai>();
@@ -203,7 +204,7 @@ public static class GameScenes
         cam.itemScript = list;
         cam.shikai = shikai;
         look.playerBody = player.transform;
-        look.cameraHolder = eye.transform;
+        look.cameraHolder = holder.transform;
         look.cameraScript = cam;
         look.meboshiScript = meboshi;
         look.sanScript = san;
