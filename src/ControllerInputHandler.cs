@@ -132,7 +132,8 @@ public class ControllerInputHandler : MonoBehaviour
                 else
                     dpadLeftPressed = false;
 
-                if (Input.GetButtonDown("Circle button"))
+                // A description already showing is closed by this press, not opened again.
+                if (Input.GetButtonDown("Circle button") && !ItemList.instance.read)
                 {
                     InvokeItemDescription();
                 }
@@ -170,9 +171,8 @@ public class ControllerInputHandler : MonoBehaviour
 
     void HandleReturnTitle()
     {
-        // Both buttons must go down in the same frame, since GetButtonDown is true only on the
-        // press frame.
-        if (Input.GetButtonDown("Share button") && Input.GetButtonDown("Option button"))
+        // Fires on the frame the second of the two buttons goes down while the first is held.
+        if ((Input.GetButtonDown("Share button") || Input.GetButtonDown("Option button")) && Input.GetButton("Share button") && Input.GetButton("Option button"))
         {
             UnityEngine.SceneManagement.SceneManager.LoadScene("Title"); 
         }

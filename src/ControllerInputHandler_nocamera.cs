@@ -115,7 +115,8 @@ public class ControllerInputHandler_nocamera : MonoBehaviour
                 else dpadLeftPressed = false;
 
                 // 説明文表示
-                if (Input.GetButtonDown("Circle button"))
+                // A description already showing is closed by this press, not opened again.
+                if (Input.GetButtonDown("Circle button") && !ItemList.instance.read)
                 {
                     InvokeItemDescription();
                 }

@@ -85,12 +85,14 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => !keysNow.Contains(key) && keysBefore.Contains(key);
         public static bool GetKeyDown(string name) => GetKeyDown(Parse(name));
 
+        public static bool GetButton(string name) => buttonsNow.Contains(name);
         public static bool GetButtonDown(string name) => buttonsNow.Contains(name) && !buttonsBefore.Contains(name);
 
         public static bool GetMouseButton(int button) => mouseNow[button];
         public static bool GetMouseButtonDown(int button) => mouseNow[button] && !mouseBefore[button];
         public static bool GetMouseButtonUp(int button) => !mouseNow[button] && mouseBefore[button];
 
+        public static bool anyKey => keysNow.Any() || buttonsNow.Any() || Enumerable.Range(0, 3).Any(GetMouseButton);
         public static bool anyKeyDown =>
             keysNow.Except(keysBefore).Any() || buttonsNow.Except(buttonsBefore).Any() || Enumerable.Range(0, 3).Any(GetMouseButtonDown);
 

@@ -110,6 +110,15 @@ public class ControllerAndFilterTests : EngineTest
         Host.PressButton("Circle button");
         Assert.True(list.read && list.getpanel.activeSelf && list.item2bunsyo.activeSelf);
         Assert.True(list.panelObject.activeSelf);
+        // E declines the prompt and leaves the description up; Circle closes it (and opens the
+        // prompt), "don't use" and E decline again, and the next Circle shows the description.
+        Host.Press(KeyCode.E);
+        Host.PressButton("Circle button");
+        Assert.False(list.read || list.getpanel.activeSelf);
+        Push("D-Pad Vertical", -1f);
+        Host.Press(KeyCode.E);
+        Host.PressButton("Circle button");
+        Assert.True(list.read && list.getpanel.activeSelf && list.panelObject.activeSelf);
         Push("D-Pad Vertical", -1f);
         Assert.Equal(At(list.tsukawanai), At(list.sentaku));
         Push("D-Pad Vertical", 1f);
@@ -124,6 +133,7 @@ public class ControllerAndFilterTests : EngineTest
         Assert.False(list.shikai.GoKage);
 
         Host.HoldButton("Share button");
+        Host.Run();
         Host.HoldButton("Option button");
         Host.Run();
         Assert.Equal(sceneAfterShareOption, SceneManager.GetActiveScene().name);
