@@ -10,6 +10,7 @@ public class CameraMove : MonoBehaviour
     {
         // カメラの初期回転を取得
         xRotation = cameraTransform.localEulerAngles.x;
+        if (xRotation > 180f) xRotation -= 360f; // 上向き（350°など）は負の角度として扱う
     }
 
     void Update()

@@ -23,6 +23,7 @@ public class CotrollerMove : MonoBehaviour
         }
 
         xRotation = cameraHolder.localEulerAngles.x;
+        if (xRotation > 180f) xRotation -= 360f; // 上向き（350°など）は負の角度として扱う
     }
     void Update()
     {
@@ -99,8 +100,8 @@ public class CotrollerMove : MonoBehaviour
     bool IsControllerConnected()
     {
         string[] joysticks = Input.GetJoystickNames();
-        // Unity can report an empty name for an unplugged slot, so the first name must be
-        // non-empty.
-        return joysticks.Length > 0 && !string.IsNullOrEmpty(joysticks[0]);
+        // Unity can report an empty name for an unplugged slot, so some name must be non-empty;
+        // a pad plugged in again may sit in a later slot.
+        return System.Array.Exists(joysticks, name => !string.IsNullOrEmpty(name));
     }
 }

@@ -8,9 +8,9 @@ using UnityEngine;
 public class DungeonGenerator : MonoBehaviour
 {
     /// <summary>マップ幅</summary>
-    public int width = 50;
+    public int width = 100;
     /// <summary>マップ高</summary>
-    public int height = 50;
+    public int height = 100;
 
     /// <summary>split回数</summary>
     public int gridDivisions = 3;

@@ -295,7 +295,7 @@ public class ItemList : MonoBehaviour
 			Debug.Log("これか？");
 			// Use is matched by substring of the prefab name, so a name holding both "Item2" and
 			// "Item3" always takes the Item2 branch.
-			if (items[nowIndex].name.Contains("Item2"))
+			if (items[nowIndex] != null && items[nowIndex].name.Contains("Item2"))
 			{
 				if (shikai.GoKage)
 				{
@@ -312,7 +312,7 @@ public class ItemList : MonoBehaviour
 					StartCoroutine(Tsukaenaiyo());
 				}
 			}
-			else if (items[nowIndex].name.Contains("Item3"))
+			else if (items[nowIndex] != null && items[nowIndex].name.Contains("Item3"))
 			{
 				if (shikai.itemsetch)
 				{

@@ -12,6 +12,7 @@ public class PController : MonoBehaviour
     {
         rB = GetComponent<Rigidbody>();
         on = true;
+        latestPos = transform.position;
     }
 
     void FixedUpdate()

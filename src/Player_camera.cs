@@ -139,16 +139,15 @@ public class Player_camera : MonoBehaviour
         float mouseX = Input.GetAxis("Mouse X") * mouseSensitivity * Time.deltaTime;
         float mouseY = Input.GetAxis("Mouse Y") * mouseSensitivity * Time.deltaTime;
 
+        if (isReversed_camera)
+        {
+            // Reversed, the mouse's pitch input is inverted.
+            mouseY = -mouseY;
+        }
+
         xRotation -= mouseY;
         // Limits the pitch to straight up or straight down.
         xRotation = Mathf.Clamp(xRotation, -90f, 90f);
-
-        if (isReversed_camera)
-        {
-            // Negating the stored angle flips it every frame while reversed rather than inverting
-            // the input.
-            xRotation = -xRotation;
-        }
 
         transform.localRotation = Quaternion.Euler(xRotation, 0f, 0f);
         playerBody.Rotate(Vector3.up * mouseX);

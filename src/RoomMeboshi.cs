@@ -118,11 +118,11 @@ public class RoomMeboshi : MonoBehaviour
                 shikai.Monai();
                 return;
             }
-                // maxcount is capped by the number of hidden objects, but the pick below is drawn
-                // from all of gameObjects, so an object already shown can be picked again.
+                // maxcount is capped by the number of hidden objects, and the pick is drawn from
+                // those alone.
                 maxcount = Mathf.Min(maxcount, notNowObjects.Count);
 
-            List<GameObject> displaycheck = GetRandomUnique(gameObjects, maxcount);
+            List<GameObject> displaycheck = GetRandomUnique(notNowObjects, maxcount);
             ADXManager.GetComponent<S_ADXplayer>().ADX_Dice_Good();
 
             // 結果として得られたオブジェクトに対して処理を実施。

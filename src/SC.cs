@@ -31,11 +31,12 @@ public class SC : MonoBehaviour
     {
         if (flag)
         {
-            // Runs every frame after the button press. The scene change is queued only once
+            // Runs every frame after the button press. The scene change is queued once, when
             // StartSFX has stopped, and it fires fadeDuration seconds later.
             if (!(Sound.GetComponent<S_start>().StartSFX.isPlaying))
             {
                 Invoke("ChangeScene", fadeDuration);
+                flag = false;
             }
         }
     }

@@ -23,7 +23,7 @@ public class S_ADXAmbient : MonoBehaviour
         ExPlayer = new CriAtomExPlayer();
 
         // Cue 8 starts once here, and nothing in this class stops it.
-        S_ADXCommands.playCueB(ExPlayer, cueReference,8, playback);
+        S_ADXCommands.playCueB(ExPlayer, cueReference,8, ref playback);
     }
 
 

@@ -31,7 +31,7 @@ public class S_ADXCommands : MonoBehaviour
         ExPlayer.Start();
     }
 
-    public static void playCueB(CriAtomExPlayer ExPlayer, CriAtomCueReference cueReference, int id,CriAtomExPlayback Playback)
+    public static void playCueB(CriAtomExPlayer ExPlayer, CriAtomCueReference cueReference, int id,ref CriAtomExPlayback Playback)
     {
         ExPlayer.SetCue(cueReference.AcbAsset.Handle, id);
         Playback = ExPlayer.Start();

@@ -101,13 +101,13 @@ public class S_ADXFootSteps : MonoBehaviour
             if(moveflag == 1)
             {
                 yield return new WaitForSeconds(span / 3);
-                S_ADXCommands.playCueB(ExPlayer, cueReference,0,AshiotoPlayback);
+                S_ADXCommands.playCueB(ExPlayer, cueReference,0,ref AshiotoPlayback);
                 moveflag = 2;
             }
             else if(moveflag == 2)
             {
                 yield return new WaitForSeconds(span);
-                S_ADXCommands.playCueB(ExPlayer, cueReference, 0, AshiotoPlayback);
+                S_ADXCommands.playCueB(ExPlayer, cueReference, 0, ref AshiotoPlayback);
             }
             
         }

@@ -216,10 +216,11 @@ public class Shikai : MonoBehaviour
 
     IEnumerator Setsumei()
     {
-        // The text is only shown when the item list count is zero; otherwise setsumei stays true,
-        // and E stops working until another hint clears it.
+        // The text is only shown when the item list count is zero; otherwise setsumei is cleared
+        // at once, so E and the other windows keep working.
         if (list.count != 0)
         {
+            setsumei = false;
             yield break;
         }
         panel.SetActive(true);

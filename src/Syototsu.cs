@@ -34,7 +34,7 @@ public class Syototsu : MonoBehaviour
         }
 
         // キー入力を受け取る
-        if (Input.anyKeyDown)
+        if (Input.anyKey)
         {
             // いずれかのキーを押したときの処理
             isXForceActive = false; // X軸の力を加えるフラグをオフにする

@@ -158,10 +158,9 @@ public class DiceMeshWorldTests : EngineTest
         [5] = new Vector2Int(49, 82), [7] = new Vector2Int(82, 49), [8] = new Vector2Int(82, 82),
     };
 
-    static DungeonGenerator Dungeon(int size, bool picked)
+    static DungeonGenerator Dungeon(bool picked)
     {
         var gen = Host.Make("DungeonGenerator", typeof(DungeonGenerator)).GetComponent<DungeonGenerator>();
-        gen.width = gen.height = size;
         gen.floorPrefab = Blank("Floor");
         gen.wallPrefab = Blank("Wall");
         gen.valu1 = gen.valu2 = gen.valu3 = picked;
@@ -175,7 +174,8 @@ public class DiceMeshWorldTests : EngineTest
     public void DungeonCarvesFixedAndPickedRoomsJoinsThemAndFillsEveryCell()
     {
         Random.InitState(28);
-        Dungeon(100, true);
+        var gen = Dungeon(true);
+        gen.width = gen.height = 100;
         Host.Run();
         var floors = Named("Floor(Clone)");
         var walls = Named("Wall(Clone)");
@@ -193,14 +193,12 @@ public class DiceMeshWorldTests : EngineTest
     }
 
     [Fact]
-    public void DungeonWithoutPicksAtTheDefault50CellsFailsBeforeDrawing()
+    public void DungeonWithoutPicksAtTheDefaultSizeFillsEveryCell()
     {
-        Dungeon(50, false);
+        Dungeon(false);
         Host.Run();
         Assert.Contains(Host.Log, l => l.message == "リスト: 10、10、10");
-        Assert.Contains(Host.Exceptions, e => e.StartsWith("IndexOutOfRangeException"));
-        Assert.Empty(Named("Wall(Clone)"));
-        Host.Log.Clear();
+        Assert.Equal(10000, Named("Floor(Clone)").Count + Named("Wall(Clone)").Count);
     }
 
     static RoomAndCorridorWithTiles Tiles(Vector3 leftTop, Vector3 rightBottom)

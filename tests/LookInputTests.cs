@@ -179,6 +179,8 @@ public class LookInputTests : EngineTest
         Host.Axis("Mouse Y", 10f);
         Host.Run();
         Assert.Equal(10f, Pitch(r.cam), 3);
+        Host.Run();
+        Assert.Equal(20f, Pitch(r.cam), 3);
     }
 
     static Camera_Pro Pro(bool withList)

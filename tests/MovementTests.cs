@@ -170,11 +170,12 @@ public class MovementTests : EngineTest
     [InlineData("", 1f, false)]
     [InlineData("pad", 5f, false)]
     [InlineData("pad", 0.05f, false)]
+    [InlineData(",pad", 1f, true)] // plugged in again, in a later slot
     public void CotrollerMoveTakesTheStickOnlyFromAConnectedPad(string pad, float stick, bool moves)
     {
         var player = Host.Make("Player", typeof(Rigidbody), typeof(CotrollerMove));
         player.GetComponent<CotrollerMove>().cameraHolder = Host.Make("Holder", player.transform).transform;
-        Host.Joysticks(pad);
+        Host.Joysticks(pad.Split(','));
         Host.Axis("Horizontal Stick-L", stick);
         Host.RunSeconds(1f);
         Assert.Equal(moves ? 5f : 0f, player.transform.position.x, 1);

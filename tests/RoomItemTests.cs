@@ -169,6 +169,8 @@ public class RoomItemTests : EngineTest
         Roll(9);
         Assert.Equal(2, Revealed());
         Assert.Equal(new[] { 12 }, Host.CuesStarted);
+        Roll(1);
+        Assert.Equal(6, Revealed());
         search.Hihyouji();
         Assert.Equal(0, Revealed());
         Go(0);
@@ -480,6 +482,11 @@ public class RoomItemTests : EngineTest
         Host.Click();
         Assert.False(list.hintpanel.activeSelf);
         Assert.Same(list.prefabs[1], list.items[0]);
+
+        // "Use" on an empty slot is refused the same way.
+        Host.Press(KeyCode.D);
+        Choose(KeyCode.W);
+        Assert.Equal(28, Host.CuesStarted.Last());
     }
 
     [Fact]
