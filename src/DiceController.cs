@@ -188,6 +188,8 @@ public class DiceController : MonoBehaviour
 
     void CloseDW()
     {
+        // A result still on show would otherwise close the next opening.
+        StopAllCoroutines();
         diceCanvas.SetActive(false);
         currentLabel = "";
         currentNumber = -1;

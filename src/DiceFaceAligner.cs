@@ -86,7 +86,7 @@ public class DiceFaceAligner : MonoBehaviour
         Vector3 horizontalNormal = new Vector3(faceNormal.x, 0f, faceNormal.z).normalized;
 
         // 水平回転だけで揃える回転を作る
-        Quaternion correctionRotation = Quaternion.FromToRotation(horizontalNormal, cameraForward);
+        Quaternion correctionRotation = Quaternion.FromToRotation(horizontalNormal, -cameraForward);
 
         // 最終的な目標回転
         targetRotation = correctionRotation * diceTransform.rotation;

@@ -153,6 +153,7 @@ if (r2 > 0.1f && !hasRolled)
                 {
                     isDragging = true;
                     currentControl = ControlMethod.Controller;
+                    lastMousePosition = Input.mousePosition;
                     MeboshiScript.SSpoint -= 1;
                     rb.useGravity = false;
                     rb.isKinematic = false;
@@ -166,8 +167,8 @@ if (r2 > 0.1f && !hasRolled)
         if ((MeboshiScript.dicewindow_M && Input.GetMouseButton(0)) || (r2 > 0.1f && isDragging))
         {
 
-            // On controller input mouse delta is still applied; lastMousePosition updates only
-            // while the mouse button is down.
+            // On controller input mouse delta is still applied, counted from where the mouse was
+            // when the roll began; lastMousePosition updates only while the mouse button is down.
             Vector3 delta = Input.mousePosition - lastMousePosition;
             Vector3 torque = new Vector3(delta.y, -delta.x, 0) * torquePower;
 
@@ -256,7 +257,7 @@ if (r2 > 0.1f && !hasRolled)
         }
 
         // **　サイコロの出目と床メボシ用
-        if (isReadyToClose && Input.GetMouseButtonDown(0))
+        if (isReadyToClose && MeboshiScript.dicewindow_M && Input.GetMouseButtonDown(0))
         {
             MeboshiScript.dicewindow_M = false;
             CameraScript.AnyOpen = false;

@@ -161,7 +161,7 @@ public class DiceRotate_MB : MonoBehaviour
                     }
 
                     // Both coroutines run; the auto-hide after 1 s resets the dice even if the
-                    // player never clicks.
+                    // player never clicks. Closing earlier stops them.
                     StartCoroutine(HideCanvasAfterDelay(1.0f));  // 例：1秒後に非表示
                     StartCoroutine(ReadyToCloseCoroutine());
                     return;
@@ -224,6 +224,8 @@ public class DiceRotate_MB : MonoBehaviour
 
     private void ResetDice()
     {
+        // A pending auto-hide would otherwise close the next opening.
+        StopAllCoroutines();
         hasRolled = false;
         isReadyToClose = false;
         currentFaceNumber = -1;

@@ -98,6 +98,7 @@ public class DiceRotate_S : MonoBehaviour
             {
                 isDragging = true;
                 currentControl = ControlMethod.Controller;
+                lastMousePosition = Input.mousePosition;
                 rb.useGravity = false;
                 rb.isKinematic = false;
             }
@@ -222,8 +223,8 @@ public class DiceRotate_S : MonoBehaviour
         {
             if (result == 12) return "XL";
             else if (result >= 10) return "L";
-            else if (result >= 6) return "M";
-            else if (result >= 3) return "S";
+            else if (result >= 7) return "M";
+            else if (result >= 5) return "S";
             else return "XS";
         }
         // Sanが30以下の時

@@ -220,8 +220,8 @@ public class DiceRotate_SB : MonoBehaviour
         {
             if (result == 12) return "XL";
             if (result >= 10) return "L";
-            if (result >= 6) return "M";
-            if (result >= 3) return "S";
+            if (result >= 7) return "M";
+            if (result >= 5) return "S";
         }
         else
         {

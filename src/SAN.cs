@@ -43,13 +43,14 @@ public class SAN : MonoBehaviour
 
     private bool diceWindowOpenByC;
     private bool diceRollingByC;
+    private int previousEyes;
 
     void Start()
     {
         // GameObject.Find only returns active objects, so this camera must be active when the
         // scene loads; it is hidden on the next line.
         cameraWindow_S = GameObject.Find("12DiceCamera_S");
-        if (!GameObject.Find("6DiceCamera_S").activeSelf)
+        if (GameObject.Find("6DiceCamera_S") == null)
         {
             Debug.Log("6DiceCamera_Sがないよ");
         }
@@ -57,7 +58,7 @@ public class SAN : MonoBehaviour
         cameraWindow_S.SetActive(false);
 
         cameraWindow_M = GameObject.Find("6DiceCamera_M");
-        if (!GameObject.Find("6DiceCamera_M").activeSelf)
+        if (cameraWindow_M == null)
         {
             Debug.Log("6DiceCamera_Mがないよ");
         }
@@ -100,8 +101,9 @@ public class SAN : MonoBehaviour
         CameraScript.isActive = !dicewindow_S; // ウィンドウ閉じてるときはカメラ操作OK
 
         // previousSan is overwritten every frame, so only a drop within a single frame counts: 50
-        // to 44 in one frame triggers, but 50 to 47 to 44 over two frames does not.
-        if ((San <= previousSan - 5)||eyes == 12)
+        // to 44 in one frame triggers, but 50 to 47 to 44 over two frames does not. A 12 counts
+        // on the frame it comes up.
+        if ((San <= previousSan - 5)||(eyes == 12 && previousEyes != 12))
         {
             // SANが前回から5以上減ったら
             previousSan = San; // 現在のSANを記録
@@ -114,6 +116,7 @@ public class SAN : MonoBehaviour
             // 減少量が5未満でもSANは更新しておく（次回の比較用）
             previousSan = San;
         }
+        previousEyes = eyes;
 
         // コントローラー関連の記述
         if (dicewindow_S && diceWindowOpenByC && Input.GetButtonDown("L3 button"))

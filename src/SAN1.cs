@@ -57,7 +57,7 @@ public class SAN1 : MonoBehaviour
         if (!dicewindow_S)
         {
             cameraWindow_S.SetActive(false); // ウィンドウを隠す
-            mainCameraScript.isActive = true;  // カメラを動けるようにする
+            mainCameraScript.isActive = !dicewindow_M;  // カメラを動けるようにする（Mウィンドウ中は除く）
             return;
         }
 

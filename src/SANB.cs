@@ -34,6 +34,7 @@ public class SANB : MonoBehaviour
     private GameObject ADXManager;  //サウンドマネージャー
     private bool canTrigger = true;
     private bool canDecreaseSan = true;
+    private int previousDice;
 
     void Start()
     {
@@ -44,8 +45,8 @@ public class SANB : MonoBehaviour
             Debug.Log("12Dise_Sがないよ");
         }
 
-        // Throws if the object is missing, since the null check above only logs.
-        Window_S.SetActive(false);
+        // A missing window is only logged; Update skips it as well.
+        if (Window_S != null) Window_S.SetActive(false);
         map = GameObject.Find("UI/Image"); // マップのGameObjectを探す
         sanSlider = GameObject.Find("UI/SAN").GetComponent<Slider>();
         San = 50;
@@ -90,9 +91,9 @@ public class SANB : MonoBehaviour
         // Two separate drops of 3 never trigger it, but one drop of 5 does.
         if (canDecreaseSan)
         {
-            // diceResult keeps its value until the next roll, so after rolling a 12 this fires
-            // every frame while canDecreaseSan is true.
-            if (San <= previousSan - 5 || lastDice == 12)
+            // diceResult keeps its value until the next roll, so a 12 counts only on the frame it
+            // arrives.
+            if (San <= previousSan - 5 || (lastDice == 12 && previousDice != 12))
             {
                 previousSan = San;
                 Once_hakkyou();
@@ -106,6 +107,7 @@ public class SANB : MonoBehaviour
         {
             previousSan = San;
         }
+        previousDice = lastDice;
 
         if (Input.GetKeyDown(KeyCode.P))
         {

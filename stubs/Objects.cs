@@ -157,6 +157,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName) =>
             Runtime.StartCoroutine(this, (IEnumerator)Runtime.Call(this, methodName, throwErrors: true), methodName);
         public void StopCoroutine(string methodName) => Runtime.StopCoroutines(this, methodName);
+        public void StopAllCoroutines() => Runtime.StopCoroutines(this, null);
         public void Invoke(string methodName, float time) => Runtime.Invoke(this, methodName, time);
     }
 }

@@ -115,7 +115,7 @@ public class DiceMeshWorldTests : EngineTest
         Host.Run(90);
         Assert.Equal(1, done);
         Vector3 face = die.transform.TransformDirection(aligner.faceRotations[0] * Vector3.forward);
-        Assert.Equal(0f, Vector3.Angle(new Vector3(face.x, 0f, face.z), new Vector3(1f, 0f, 1f)), 1);
+        Assert.Equal(0f, Vector3.Angle(new Vector3(face.x, 0f, face.z), new Vector3(-1f, 0f, -1f)), 1); // toward the camera
         Assert.Equal(1, aligner.diceHantei.GetD12Face(die.transform));
         Assert.Contains(Host.Log, l => l.message == "数字がカメラに読める向きに揃た！");
 

@@ -41,7 +41,7 @@ public class SanDiceTests : EngineTest
             var list = Host.Make("List", typeof(ItemList)).GetComponent<ItemList>();
             list.enabled = false;
 
-            player = Host.Make("Player", typeof(Rigidbody), typeof(CapsuleCollider), typeof(Player_move), typeof(SAN), typeof(Shikai));
+            player = Host.Make("Player", typeof(Rigidbody), typeof(CapsuleCollider), typeof(SAN), typeof(Player_move), typeof(Shikai));
             player.tag = "Player";
             var eye = Host.Make("Main Camera", player.transform, typeof(Camera), typeof(Player_camera), typeof(PlayerLook));
             eye.tag = "MainCamera";
@@ -185,13 +185,18 @@ public class SanDiceTests : EngineTest
             Host.Run();
         }
         Assert.Equal(reversed, move.isReversed);
+        // 10 s on, W walks forward again, though the 12 stays on top (SAN updates before the walker).
+        Host.RunSeconds(10f);
+        Host.Hold(KeyCode.W);
+        Host.Run();
+        Assert.True(player.GetComponent<Rigidbody>().velocity.z > 0f);
     }
 
     // ---- J10 SANB and SAN1 ----
 
     /// SANB's scene: its window, gauge and the player it reverses. The look script, the Bluetooth die and
     /// the walker are there for SANB to write to and read from; their own jobs are elsewhere.
-    SANB Sanb(out Player_move walker, out Player_camera look)
+    SANB Sanb(out Player_move walker, out Player_camera look, bool window = true)
     {
         SANB sanb = null;
         Host.Build(() =>
@@ -201,7 +206,7 @@ public class SanDiceTests : EngineTest
             var ui = Host.Make("UI", typeof(Canvas));
             Host.Make("Image", ui.transform, typeof(Image));
             Host.Make("SAN", ui.transform, typeof(Slider)).GetComponent<Slider>().maxValue = 50;
-            Host.Make("12Dise_S", typeof(Canvas));
+            if (window) Host.Make("12Dise_S", typeof(Canvas));
             player = Host.Make("Player", typeof(Rigidbody), typeof(CapsuleCollider), typeof(SANB), typeof(Player_move), typeof(Player_camera), typeof(DiceRotate_SB));
             player.tag = "Player";
             sanb = player.GetComponent<SANB>();
@@ -250,6 +255,14 @@ public class SanDiceTests : EngineTest
         sanb.San -= 5;
         Host.Run();
         Assert.True(walker.isReversed);
+    }
+
+    [Fact]
+    public void SanbWithoutItsWindowStillSetsUpTheGauge()
+    {
+        var sanb = Sanb(out _, out _, window: false);
+        Assert.Contains(Host.Log, l => l.message == "12Dise_Sがないよ");
+        Assert.Equal(25, sanb.gageList.Count(g => g.activeSelf));
     }
 
     [Fact]
@@ -356,8 +369,9 @@ public class SanDiceTests : EngineTest
     [InlineData(50, 5, 3)]
     [InlineData(50, 4, 1)]
     [InlineData(40, 10, 8)]
-    [InlineData(40, 6, 5)]
-    [InlineData(40, 3, 3)]
+    [InlineData(40, 7, 5)]
+    [InlineData(40, 6, 3)]
+    [InlineData(40, 4, 1)]
     [InlineData(40, 2, 1)]
     [InlineData(30, 10, 8)]
     [InlineData(30, 7, 5)]
@@ -477,6 +491,10 @@ public class SanDiceTests : EngineTest
         else Host.PressButton(key);
         Assert.False(meboshi.dicewindow_M);
         Assert.Empty(Host.CuesStarted);
+        // A click with the search window shut leaves the other windows' flag alone.
+        Host.Mouse(0);
+        Host.Run();
+        Assert.Equal(menu, cam.AnyOpen);
     }
 
     // ---- J13 search points ----

@@ -236,7 +236,7 @@ public class SerialTests : EngineTest, IDisposable
     [InlineData(50, "-152.44,14.23", 49)] // 4 above 40: XS
     [InlineData(50, "41.73,47.53", 45)]   // 10 above 40: M
     [InlineData(35, "41.73,47.53", 27)]   // 10 at 31-40: L
-    [InlineData(35, "89.44,-61.37", 30)]  // 6 at 31-40: M
+    [InlineData(35, "89.44,-61.37", 32)]  // 6 at 31-40: S
     [InlineData(20, "-92.91,63.1", 15)]   // 7 at 30 or below: M
     [InlineData(20, "-91,0.39", 10)]      // 12: XL
     public void SanDieLossFollowsTheBandOfSanAndFace(int san, string line, int left)
