@@ -18,6 +18,7 @@ public class BluetoothManager : MonoBehaviour
     private DateTime lastReceivedTime = DateTime.MinValue;
     private bool isRunning = false;
     private bool isReconnecting = false; // 再接続中かどうか
+    private System.Threading.Tasks.Task<bool> scan; // 実行中のポート探索
 
     void Awake()
     {
@@ -61,7 +62,11 @@ public class BluetoothManager : MonoBehaviour
 
         while (true)
         {
-            if (TryOpenPortsWithDataCheck())
+            // Each silent port holds the scan for its 200 ms read timeout, so the scan runs off the
+            // main thread while frames go on.
+            scan = System.Threading.Tasks.Task.Run(() => TryOpenPortsWithDataCheck());
+            while (!scan.IsCompleted) yield return null;
+            if (scan.Result)
             {
                 Debug.Log("ポート接続に成功したわ！");
                 isReconnecting = false;
@@ -183,6 +188,7 @@ public class BluetoothManager : MonoBehaviour
 
     void OnApplicationQuit()
     {
+        scan?.Wait(); // 探索中なら、開いたポートも閉じられるよう終わりを待つ
         CloseCurrentPort();
     }
 }

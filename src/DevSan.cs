@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// Dice screen opened by touching a "down" object; the face held steady for stableThreshold seconds
@@ -94,13 +95,13 @@ public class DevSan : MonoBehaviour
 
         float roll, pitch;
 
-        if (!float.TryParse(splitData[0], out roll))
+        if (!float.TryParse(splitData[0], NumberStyles.Float, CultureInfo.InvariantCulture, out roll))
         {
             Debug.LogWarning("[Bluetooth Data Parse Error] roll変換失敗: " + splitData[0]);
             return;
         }
 
-        if (!float.TryParse(splitData[1], out pitch))
+        if (!float.TryParse(splitData[1], NumberStyles.Float, CultureInfo.InvariantCulture, out pitch))
         {
             Debug.LogWarning("[Bluetooth Data Parse Error] pitch変換失敗: " + splitData[1]);
             return;

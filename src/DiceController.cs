@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Test dice screen toggled with R; each opening costs one SSpoint on the Meboshi script.
@@ -75,8 +76,8 @@ public class DiceController : MonoBehaviour
             {
                 string[] splitData = data.Split(',');
                 if (splitData.Length >= 2 &&
-                    float.TryParse(splitData[0], out float roll) &&
-                    float.TryParse(splitData[1], out float pitch))
+                    float.TryParse(splitData[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float roll) &&
+                    float.TryParse(splitData[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float pitch))
                 {
                     FaceInfo currentFace = DetectFace(roll, pitch);
 

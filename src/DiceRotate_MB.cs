@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Reads the die's roll/pitch over Bluetooth, accepts a face once it has held for holdDuration,
@@ -106,8 +107,8 @@ public class DiceRotate_MB : MonoBehaviour
         // Expects "roll,pitch[,...]"; malformed or partial packets are dropped without touching
         // the hold timer.
         if (dataParts.Length >= 2 &&
-            float.TryParse(dataParts[0], out float roll) &&
-            float.TryParse(dataParts[1], out float pitch))
+            float.TryParse(dataParts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float roll) &&
+            float.TryParse(dataParts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float pitch))
         {
             // 面判定を実行
             FaceInfo detectedFace = DetectFace(roll, pitch);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -80,8 +81,8 @@ public class DiceRotate_SB : MonoBehaviour
         {
             string[] dataParts = latestData.Split(',');
             if (dataParts.Length >= 2 &&
-                float.TryParse(dataParts[0], out float roll) &&
-                float.TryParse(dataParts[1], out float pitch))
+                float.TryParse(dataParts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float roll) &&
+                float.TryParse(dataParts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float pitch))
             {
                 FaceInfo detectedFace = DetectFace(roll, pitch);
 

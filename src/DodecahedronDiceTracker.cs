@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.IO.Ports;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// 12面ダイスの傾き(Roll/Pitch/Yaw)から上面判定する例。
@@ -96,12 +97,14 @@ public class DodecahedronDiceTracker : MonoBehaviour
 
         try
         {
-            float roll = float.Parse(tokens[0].Replace("ROLL:", "").Trim());
-            float pitch = float.Parse(tokens[1].Replace("PITCH:", "").Trim());
-            float yaw = float.Parse(tokens[2].Replace("YAW:", "").Trim());
+            float roll = float.Parse(tokens[0].Replace("ROLL:", "").Trim(), CultureInfo.InvariantCulture);
+            float pitch = float.Parse(tokens[1].Replace("PITCH:", "").Trim(), CultureInfo.InvariantCulture);
+            float yaw = float.Parse(tokens[2].Replace("YAW:", "").Trim(), CultureInfo.InvariantCulture);
 
             // 正規化したベクトルで平滑化ベクトルを更新
-            Vector3 currentUp = new Vector3(-roll, -pitch, -yaw).normalized;
+            // The sensor's attitude turned back onto world up gives the up direction in the die's
+            // own frame, where the face normals are.
+            Vector3 currentUp = (Quaternion.Inverse(Quaternion.Euler(pitch, yaw, roll)) * Vector3.up).normalized;
             UpdateSmoothedVector(currentUp);
 
             int topFaceIndex = GetTopFaceIndex();

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Same idea as TRS, but samples come from BluetoothManager. Malformed lines are skipped, R resets,
@@ -41,9 +42,9 @@ public class ObjectTracker : MonoBehaviour
                 // TryParse drops malformed lines without throwing, so targetRotation keeps its
                 // last value.
                 if (values.Length >= 3 &&
-                    float.TryParse(values[0].Replace("ROLL:", "").Trim(), out float roll) &&
-                    float.TryParse(values[1].Replace("PITCH:", "").Trim(), out float pitch) &&
-                    float.TryParse(values[2].Replace("YAW:", "").Trim(), out float yaw))
+                    float.TryParse(values[0].Replace("ROLL:", "").Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out float roll) &&
+                    float.TryParse(values[1].Replace("PITCH:", "").Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out float pitch) &&
+                    float.TryParse(values[2].Replace("YAW:", "").Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out float yaw))
                 {
                     if (firstRead)
                     {

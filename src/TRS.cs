@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.IO.Ports;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// Reads lines of the form ROLL:x,PITCH:y,YAW:z from a serial port and rotates targetObject
@@ -84,9 +85,9 @@ public class TRS : MonoBehaviour
             {
                 // A non-numeric field throws FormatException, caught below. targetRotation then
                 // keeps its previous value.
-                float roll = float.Parse(values[0].Replace("ROLL:", "").Trim());  
-                float pitch = float.Parse(values[1].Replace("PITCH:", "").Trim()); 
-                float yaw = float.Parse(values[2].Replace("YAW:", "").Trim());  
+                float roll = float.Parse(values[0].Replace("ROLL:", "").Trim(), CultureInfo.InvariantCulture);  
+                float pitch = float.Parse(values[1].Replace("PITCH:", "").Trim(), CultureInfo.InvariantCulture); 
+                float yaw = float.Parse(values[2].Replace("YAW:", "").Trim(), CultureInfo.InvariantCulture);  
 
                 // 初回の値を取得して、その値をゼロにリセット
                 if (firstRead)
@@ -188,9 +189,9 @@ public class TRS : MonoBehaviour
                     string[] values = data.Split(',');
                     if (values.Length >= 3)
                     {
-                        initialRoll = float.Parse(values[0].Replace("ROLL:", "").Trim());
-                        initialPitch = float.Parse(values[1].Replace("PITCH:", "").Trim());
-                        initialYaw = float.Parse(values[2].Replace("YAW:", "").Trim());
+                        initialRoll = float.Parse(values[0].Replace("ROLL:", "").Trim(), CultureInfo.InvariantCulture);
+                        initialPitch = float.Parse(values[1].Replace("PITCH:", "").Trim(), CultureInfo.InvariantCulture);
+                        initialYaw = float.Parse(values[2].Replace("YAW:", "").Trim(), CultureInfo.InvariantCulture);
 
                         Debug.Log("New zero position set!");
                     }

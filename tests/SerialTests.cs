@@ -106,17 +106,19 @@ public class SerialTests : EngineTest, IDisposable
     {
         using var sensor = Sensor("90.79,-1.26");
         Manager();
-        Received("90.79,-1.26");
+        WaitFor(() => Logged(LogType.Log, "ポート接続に成功したわ！"), frames: true);
         sensor.Silence();
         Thread.Sleep(3200);
         Host.Run();
         Assert.True(Logged(LogType.Warning, "データが3秒以上届いていないわ！再接続するわ！"));
-        Assert.True(Logged(LogType.Warning, "接続できなかったわ！1秒後に再試行するわ！"));
+        // The silent port holds the scan 200 ms; the frame does not wait for it.
+        Assert.False(Logged(LogType.Log, "COM3はデータが来ていないわ"));
+        WaitFor(() => Logged(LogType.Warning, "接続できなかったわ！1秒後に再試行するわ！"), frames: true);
         Assert.False(sensor.InUse);
         sensor.Send("27.27,-15.08");
         Host.RunSeconds(1.1f);
         Received("27.27,-15.08");
-        Assert.Equal(2, Host.Log.Count(l => l.message == "ポート接続に成功したわ！"));
+        WaitFor(() => Host.Log.Count(l => l.message == "ポート接続に成功したわ！") == 2, frames: true);
         QuitClosesPorts(sensor);
     }
 
@@ -125,7 +127,8 @@ public class SerialTests : EngineTest, IDisposable
     [Fact]
     public void DodecahedronTrackerLogsTheTopFaceAndSkipsMalformedLines()
     {
-        using var sensor = Sensor("ROLL:-0.894,PITCH:-0.447,YAW:0", "ROLL:x,PITCH:0,YAW:0", "ROLL:1,PITCH:2");
+        // Rolled 90° the die has face 2's normal (0.894, 0.447, 0) nearest up.
+        using var sensor = Sensor("ROLL:90,PITCH:0,YAW:0", "ROLL:x,PITCH:0,YAW:0", "ROLL:1,PITCH:2");
         var tracker = Host.Make("Dice", typeof(DodecahedronDiceTracker)).GetComponent<DodecahedronDiceTracker>();
         Host.Run();
         Assert.True(Logged(LogType.Log, "Serial port opened!"));
