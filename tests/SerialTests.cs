@@ -106,6 +106,7 @@ public class SerialTests : EngineTest, IDisposable
     {
         using var sensor = Sensor("90.79,-1.26");
         Manager();
+        Received("90.79,-1.26");
         WaitFor(() => Logged(LogType.Log, "ポート接続に成功したわ！"), frames: true);
         sensor.Silence();
         Thread.Sleep(3200);
